@@ -1,0 +1,24 @@
+using Invite.BD.Model.Base;
+using System;
+
+namespace Invite.Droid.Services
+{
+    public class ConfigService:IConfig
+    {
+        private String directorioDB;
+        public string DirectorioDB
+        {
+            get
+            {
+
+                // Resolved on the first read and cached, so later reads return the same folder.
+                if (String.IsNullOrEmpty(directorioDB))
+                {
+                    directorioDB = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                }
+                return directorioDB; 
+            }
+        }
+
+    }
+}

@@ -94,7 +94,7 @@ namespace Invite
             Extensiones.WriteLine("App.LoadPushNotification");
             //inicializa valores
             SNSUtils.RegistrationId = string.Empty;
-            SNSUtils.PlatformDevice = (Device.RuntimePlatform == Device.Android) ? SNSUtils.Platform.ANDROID : SNSUtils.Platform.IOS;
+            SNSUtils.PlatformDevice = (Device.RuntimePlatform == Device.Android) ? SNSUtils.Platform.Android : SNSUtils.Platform.IOS;
             SNSUtils.InitDate = DateTime.Now;
             SNSUtils.TokenDate = null;
 

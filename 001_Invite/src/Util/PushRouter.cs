@@ -1,5 +1,4 @@
 using Invite.Pages;
-using Invite.Pages.Galeria;
 using Xamarin.Forms;
 
 namespace Invite.Util

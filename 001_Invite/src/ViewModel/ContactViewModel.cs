@@ -6,7 +6,6 @@ using System.Linq;
 using Xamarin.Forms;
 using Invite.Interfaces;
 using Invite.Util;
-using Invite.PageModel;
 
 namespace Invite.ViewModel
 {

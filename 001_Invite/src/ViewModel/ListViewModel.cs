@@ -3,8 +3,6 @@ using Invite.Util;
 using Invite.VO.Base;
 using Invite.VO.Contacto;
 using Invite.VO.SolicitudRecurso;
-using Invite.VO.SolicitudVehiculo;
-using Invite.VO.Visita;
 using Xamarin.Forms;
 
 namespace Invite.ViewModel

@@ -1,6 +1,7 @@
 using Invite.BD.Model.Base;
 using System;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Invite.Droid.Services.ConfigService))]
 namespace Invite.Droid.Services
 {
     public class ConfigService:IConfig

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Xamarin.Contacts;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Invite.Droid.Services.ContactService))]
 namespace Invite.Droid.Services
 {
     public class ContactService : IContactService

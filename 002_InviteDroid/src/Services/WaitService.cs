@@ -5,6 +5,7 @@ using Android.Views;
 using Android.Widget;
 using Invite.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Invite.Droid.Services.WaitService))]
 namespace Invite.Droid.Services
 {
     /// <summary>

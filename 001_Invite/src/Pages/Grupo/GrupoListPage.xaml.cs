@@ -1,4 +1,3 @@
-using Invite.Services;
 using Invite.Util;
 using Invite.ViewModel;
 using System;

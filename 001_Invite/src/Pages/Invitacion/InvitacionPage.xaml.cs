@@ -115,13 +115,13 @@ namespace Invite.Pages.Invitacion
             {
                 Clave = 1,
                 Encabezado = "Invitado",
-                Icon = VO.Base.StyleAttributes.ItemCheck
+                Icon = Icons.UNICODE_CHECK
             });
             this.TiposVisitas.Add(new ListViewItem()
             {
                 Clave = 2,
                 Encabezado = "Servicio",
-                Icon = VO.Base.StyleAttributes.ItemCheck
+                Icon = Icons.UNICODE_CHECK
             });
         }
 
@@ -162,7 +162,7 @@ namespace Invite.Pages.Invitacion
                     Encabezado = miVO.Nombre,
                     Detalle = miVO.Correo + "\n" + miVO.Telefono,
                     EntidadVO = miVO,
-                    Icon = VO.Base.StyleAttributes.ItemContact
+                    Icon = Icons.UNICODE_USER
                 };
                 Contactos.Add(entidad);
                 CreateContactoRow(entidad);
@@ -464,7 +464,7 @@ namespace Invite.Pages.Invitacion
             };
             Label chIcon = new Label()
             {
-                Text = Convert.ToString(StyleAttributes.ItemContact),
+                Text = Convert.ToString(Icons.UNICODE_USER),
                 FontFamily = "FontAwesome",
                 VerticalTextAlignment = TextAlignment.Center
             };
@@ -478,7 +478,7 @@ namespace Invite.Pages.Invitacion
 
             Label lblIcon = new Label()
             {
-                Text = "  " + Convert.ToString(StyleAttributes.ItemClose) + "  ",
+                Text = "  " + Convert.ToString(Icons.UNICODE_REMOVE) + "  ",
                 FontFamily = "FontAwesome",
                 VerticalTextAlignment = TextAlignment.Center
             };

@@ -10,7 +10,6 @@ using Invite.ViewModel;
 using Invite.Util;
 using Invite.Views.Social.Template;
 using Invite.Components;
-using Invite.VO.Resultados;
 using Invite.VO.Catalogos;
 
 namespace Invite.Pages.Reserva

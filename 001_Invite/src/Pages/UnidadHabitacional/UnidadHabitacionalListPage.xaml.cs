@@ -1,4 +1,3 @@
-using Invite.Model;
 using Invite.Pages.Contacto;
 using Invite.Util;
 using Invite.ViewModel;

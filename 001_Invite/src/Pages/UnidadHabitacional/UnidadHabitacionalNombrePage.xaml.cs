@@ -6,8 +6,6 @@ using Invite.Util;
 using Invite.VO;
 using Invite.VO.Base;
 using Invite.VO.Catalogos;
-using Invite.VO.Security;
-using Invite.VO.Comentarios;
 using Invite.VO.ConjuntoHabitacional;
 using Invite.ViewModel;
 

@@ -1,5 +1,4 @@
 using Invite.VO.Base;
-using Invite.VO.Unidad;
 
 namespace Invite.VO.Usuario
 {

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Invite.Views.Social.Data;
 
 namespace Invite.Views.Social.Template
 {

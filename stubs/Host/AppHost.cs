@@ -150,7 +150,7 @@ namespace Invite.Host
         }
 
         private IEnumerable<ToolbarItem> ToolbarItems() =>
-            AllPages(NavigationTop()).SelectMany(p => p.ToolbarItems).Distinct();
+            NavigationTop().ToolbarItems.Concat(Top() != NavigationTop() ? Top().ToolbarItems : Enumerable.Empty<ToolbarItem>());
 
         private IEnumerable<AlertArguments> PendingAlerts() => alerts.Where(a => !a.Result.Task.IsCompleted);
         private IEnumerable<ActionSheetArguments> PendingSheets() => sheets.Where(a => !a.Result.Task.IsCompleted);
@@ -301,10 +301,11 @@ namespace Invite.Host
             throw new InvalidOperationException($"nothing to tap shows '{text}'");
         }
 
-        /// <summary>Sets the named input: an entry's, editor's or search bar's text, a date, a time, a switch (on/off) or a picker's item.</summary>
+        /// <summary>Sets the input named by x:Name or placeholder: an entry's, editor's or search bar's text, a date, a time, a switch (on/off) or a picker's item.</summary>
         public void Type(string name, string value) => Do(() =>
         {
             object found = Top().FindByName(name) ?? NavigationTop().FindByName(name)
+                ?? Tree((Top() as ContentPage)?.Content).OfType<InputView>().FirstOrDefault(i => Visible(i) && i.Placeholder == name)
                 ?? throw new InvalidOperationException($"no input named '{name}'");
             switch (found)
             {

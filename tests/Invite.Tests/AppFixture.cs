@@ -1,6 +1,10 @@
 using System;
 using System.IO;
+using Invite.BD;
+using Invite.BD.Facade;
 using Invite.Host;
+using Invite.Server;
+using Invite.VO.Configuracion;
 using Xunit;
 
 // Xamarin.Forms keeps global state: one app at a time.
@@ -14,7 +18,27 @@ namespace Invite.Tests
         protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "invite-tests", Guid.NewGuid().ToString("N"));
         private AppHost host;
 
+        private InviteServer server;
+
         protected AppHost Host => host ??= Start();
+
+        /// <summary>A fresh stand-in server for this test.</summary>
+        protected InviteServer Server => server ??= InviteServer.Start();
+
+        /// <summary>Points the app at the test's server through its own URL setting.</summary>
+        protected void UseServer() => Host.Ui.Invoke(() =>
+            new ConfiguracionFacade().SaveConfiguracion(new ConfiguracionVO { Codigo = IConfiguracion.URL_REST, Valor = Server.BaseUrl }));
+
+        /// <summary>Signs in on the login page and waits for MainPage.</summary>
+        protected string SignIn(string usuario = "demo@invite.test", string contrasenia = "demo123")
+        {
+            UseServer();
+            Host.Type("txtUsuario", usuario);
+            Host.Type("txtContrasenia", contrasenia);
+            Host.Tap("INICIAR SESIÓN");
+            Host.WaitFor("tabs:");
+            return Host.Idle();
+        }
 
         protected AppHost Start()
         {
@@ -27,6 +51,7 @@ namespace Invite.Tests
         public virtual void Dispose()
         {
             host?.Dispose();
+            server?.Stop();
             Assert.Empty(host?.Unhandled ?? new System.Collections.Generic.List<Exception>());
         }
     }

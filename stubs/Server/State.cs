@@ -1,0 +1,109 @@
+// Stand-in for the back end's data: kept in memory, loaded from seed.json at start.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+
+namespace Invite.Server
+{
+    public class User
+    {
+        public int Clave { get; set; }
+        public string Usuario { get; set; }
+        public string Contrasenia { get; set; }
+        public string Nombre { get; set; }
+        public string Apellido { get; set; }
+        public string SocioMovil { get; set; }
+        public string FullName => Nombre + " " + Apellido;
+    }
+
+    public class Complex
+    {
+        public int Clave { get; set; }
+        public string Descripcion { get; set; }
+        public string Calle { get; set; }
+        public string Colonia { get; set; }
+        public string Cp { get; set; }
+        public string Municipio { get; set; }
+        public string EstadoDesc { get; set; }
+        public string PaisDesc { get; set; }
+        public string Socio { get; set; }
+    }
+
+    public class Unit
+    {
+        public int Clave { get; set; }
+        public int ConjuntoHabitacional { get; set; }
+        public string Edificio { get; set; }
+        public string CallePiso { get; set; }
+        public string Numero { get; set; }
+    }
+
+    /// <summary>A user's assignment to a unit, with the name and location the user gives it.</summary>
+    public class Assignment
+    {
+        public int Clave { get; set; }
+        public int Unidad { get; set; }
+        public int Usuario { get; set; }
+        public string Nombre { get; set; }
+        public decimal? Latitud { get; set; }
+        public decimal? Longitud { get; set; }
+        public DateTime FechaAsigna { get; set; }
+    }
+
+    /// <summary>A link that shares a parent assignment with another user's (child) assignment.</summary>
+    public class GroupLink
+    {
+        public int Clave { get; set; }
+        public int Padre { get; set; }
+        public int Hija { get; set; }
+        public DateTime FechaGeneracion { get; set; }
+    }
+
+    public class JoinRequest
+    {
+        public int Clave { get; set; }
+        public int Usuario { get; set; }
+        public int ConjuntoHabitacional { get; set; }
+        public string UnidadSolicita { get; set; }
+        public string Comentarios { get; set; }
+    }
+
+    public class DeviceToken
+    {
+        public int Usuario { get; set; }
+        public int? Plataforma { get; set; }
+        public string RegistrationId { get; set; }
+    }
+
+    public class State
+    {
+        public List<User> Users { get; set; } = new List<User>();
+        public List<Complex> Complexes { get; set; } = new List<Complex>();
+        public List<Unit> Units { get; set; } = new List<Unit>();
+        public List<Assignment> Assignments { get; set; } = new List<Assignment>();
+        public List<GroupLink> GroupLinks { get; set; } = new List<GroupLink>();
+        public List<JoinRequest> JoinRequests { get; set; } = new List<JoinRequest>();
+        public List<DeviceToken> Devices { get; set; } = new List<DeviceToken>();
+
+        /// <summary>What the server "sends" (e-mails, invitations): written here and to its console.</summary>
+        [JsonIgnore]
+        public List<string> Log { get; } = new List<string>();
+
+        public static State Load(string path) => JsonConvert.DeserializeObject<State>(File.ReadAllText(path));
+
+        public void Write(string message)
+        {
+            Log.Add(message);
+            Console.WriteLine(message);
+        }
+
+        public static int Next<T>(List<T> list, Func<T, int> key)
+        {
+            int max = 0;
+            foreach (T item in list)
+                max = Math.Max(max, key(item));
+            return max + 1;
+        }
+    }
+}

@@ -12,6 +12,7 @@ namespace Invite.Renderers
         None,
         BottomLine,
         Rect,
-        RoundRect
+        RoundRect,
+        OvalCorner
     }
 }

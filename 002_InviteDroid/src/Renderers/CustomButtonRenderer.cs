@@ -6,6 +6,7 @@ using Xamarin.Forms.Platform.Android;
 
 using AButton = Android.Widget.Button;
 
+[assembly: ExportRenderer(typeof(Button), typeof(Invite.Droid.Renderers.CustomButtonRenderer))]
 namespace Invite.Droid.Renderers
 {
     public class CustomButtonRenderer : ButtonRenderer

@@ -6,6 +6,7 @@ using Xamarin.Forms.Platform.Android;
 using Android.Graphics.Drawables;
 using Android.Graphics;
 
+[assembly: ExportRenderer(typeof(Editor), typeof(Invite.Droid.Renderers.CustomEditorRenderer))]
 namespace Invite.Droid.Renderers
 {
     public class CustomEditorRenderer : EditorRenderer

@@ -18,7 +18,7 @@ using Xamarin.Forms.Platform.Android;
 namespace Invite.Droid.Renderers
 {
     /// <summary>
-    /// Draws the underline border from EntryProperties. Only BottomUnderLine builds its own
+    /// Draws the underline border from EntryProperties. Only BottomLine builds its own
     /// drawable; the other styles only recolour or resize a drawable that already exists.
     /// </summary>
     public class CustomEntryRenderer : EntryRenderer
@@ -69,7 +69,7 @@ namespace Invite.Droid.Renderers
 
             // The underline is built only when a border colour is set. Before Lollipop,
             // GetBorderColor swaps Default for the accent colour.
-            if (EntryProperties.GetBorderStyle(e.NewElement) == BorderStyle.BottomUnderLine)
+            if (EntryProperties.GetBorderStyle(e.NewElement) == BorderStyle.BottomLine)
             {
                 Xamarin.Forms.Color color = GetBorderColor(e.NewElement);
                 if (color != Xamarin.Forms.Color.Default)
@@ -97,7 +97,7 @@ namespace Invite.Droid.Renderers
 
             // Only BorderColor and BorderWidth changes are handled. A style change after creation
             // does not rebuild the background.
-            if (string.Equals(e.PropertyName, nameof(EntryProperties.BorderColor)))
+            if (string.Equals(e.PropertyName, EntryProperties.BorderColorProperty.PropertyName))
             {
                 BorderStyle borderStyle = EntryProperties.GetBorderStyle(Element);
                 Xamarin.Forms.Color color = GetBorderColor(Element);
@@ -105,7 +105,7 @@ namespace Invite.Droid.Renderers
                 ShapeDrawable otherDrawable = null;
 
 
-                if (borderStyle == BorderStyle.Square)
+                if (borderStyle == BorderStyle.Rect)
                 {
                     // Square tints the existing background only while focused. SrcAtop keeps the
                     // background's own transparency.
@@ -115,7 +115,7 @@ namespace Invite.Droid.Renderers
                     }
 
                 }
-                else if (borderStyle == BorderStyle.BottomUnderLine)
+                else if (borderStyle == BorderStyle.BottomLine)
                 {
                     ShapeDrawable drawable;
                     if (_buttomLineShape != null && _buttomLineShape.TryGetTarget(out drawable))
@@ -124,26 +124,26 @@ namespace Invite.Droid.Renderers
                     }
 
                 }
-                else if (borderStyle == BorderStyle.RoundCorner || borderStyle == BorderStyle.OvalCorner)
+                else if (borderStyle == BorderStyle.RoundRect || borderStyle == BorderStyle.OvalCorner)
                 {
                     if (_otherShape != null
                     && _otherShape.TryGetTarget(out otherDrawable))
                         otherDrawable.Paint.Color = color.ToAndroid();
                 }
             }
-            else if (string.Equals(e.PropertyName, nameof(EntryProperties.BorderWidth)))
+            else if (string.Equals(e.PropertyName, EntryProperties.BorderWidthProperty.PropertyName))
             {
                 BorderStyle borderStyle = EntryProperties.GetBorderStyle(Element);
                 ShapeDrawable otherDrawable = null;
 
-                if (borderStyle == BorderStyle.BottomUnderLine)
+                if (borderStyle == BorderStyle.BottomLine)
                 {
                     ShapeDrawable drawable;
                     if (_buttomLineShape != null
                     && _buttomLineShape.TryGetTarget(out drawable))
                         drawable.Paint.StrokeWidth = EntryProperties.GetBorderWidth(Element);
                 }
-                else if (borderStyle == BorderStyle.RoundCorner || borderStyle == BorderStyle.OvalCorner)
+                else if (borderStyle == BorderStyle.RoundRect || borderStyle == BorderStyle.OvalCorner)
                 {
                     if (_otherShape != null
                     && _otherShape.TryGetTarget(out otherDrawable))

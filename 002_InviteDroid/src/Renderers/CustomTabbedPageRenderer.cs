@@ -5,6 +5,7 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.AppCompat;
 using Invite.Pages;
 
+[assembly: ExportRenderer(typeof(TabbedPage), typeof(Invite.Droid.Renderers.CustomTabbedPageRenderer))]
 namespace Invite.Droid.Renderers
 {
     public class CustomTabbedPageRenderer : Xamarin.Forms.Platform.Android.AppCompat.TabbedPageRenderer

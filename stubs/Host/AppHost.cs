@@ -183,12 +183,16 @@ namespace Invite.Host
             _ => new Element[0],
         };
 
+        /// <summary>Text worth showing: not empty and not only icon-font glyphs (private use code points).</summary>
+        private static bool Shown(string text) =>
+            text != null && text.Any(c => !char.IsWhiteSpace(c) && (c < '\uE000' || c > '\uF8FF'));
+
         private static string LabelText(Label label) =>
             label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
 
         private static string Describe(Element e) => e switch
         {
-            Label l => string.IsNullOrEmpty(LabelText(l)) ? null : (Tappable(l) != null ? "link: " : "label: ") + LabelText(l),
+            Label l => !Shown(LabelText(l)) ? null : (Tappable(l) != null ? "link: " : "label: ") + LabelText(l),
             Entry en => $"entry {Name(en)}: {en.Text}" + (string.IsNullOrEmpty(en.Placeholder) ? "" : $" ({en.Placeholder})"),
             Editor ed => $"editor {Name(ed)}: {ed.Text}",
             SearchBar sb => $"search {Name(sb)}: {sb.Text}",
@@ -215,7 +219,7 @@ namespace Invite.Host
                 return tc.Text + (string.IsNullOrEmpty(tc.Detail) ? "" : " | " + tc.Detail);
             var sb = new StringBuilder();
             foreach (Label l in Descendants(cell).OfType<Label>().Where(Visible))
-                if (!string.IsNullOrEmpty(LabelText(l)))
+                if (Shown(LabelText(l)))
                     sb.Append(sb.Length > 0 ? " | " : "").Append(LabelText(l));
             return sb.ToString();
         }
@@ -254,7 +258,7 @@ namespace Invite.Host
 
         /// <summary>
         /// Taps what shows this text: a button, a tappable label, a toolbar item, a tab or a list row. "row > text"
-        /// taps the tappable label with that text inside the first row that contains "row".
+        /// taps the tappable label with that text ("*": the first one) inside the first row that contains "row".
         /// </summary>
         public void Tap(string text) => Do(() =>
         {
@@ -262,7 +266,7 @@ namespace Invite.Host
             if (parts.Length == 2)
             {
                 var (list, cell, _) = FindRow(parts[0]);
-                Label label = Descendants(cell).OfType<Label>().FirstOrDefault(l => Visible(l) && LabelText(l) == parts[1] && Tappable(l) != null)
+                Label label = Descendants(cell).OfType<Label>().FirstOrDefault(l => Visible(l) && (LabelText(l) == parts[1] || parts[1] == "*") && Tappable(l) != null)
                     ?? throw new InvalidOperationException($"no '{parts[1]}' in row '{parts[0]}'");
                 SendTap(label);
                 return;

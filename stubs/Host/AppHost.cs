@@ -66,7 +66,10 @@ namespace Invite.Host
             ui.Invoke(() =>
             {
                 current = this;
+                // A fresh phone: no open dialog, every permission granted, no GPS fix.
                 Dialog.Showing.Clear();
+                Plugin.Permissions.CrossPermissions.Current.Refused.Clear();
+                CrossGeolocator.Current.Fix = null;
                 Xamarin.Forms.Forms.Context = new Android.Content.Context(DataDir);
                 // Fresh instances for each start, as in a new process.
                 DependencyService.Register<IConfig, ConfigService>();
@@ -221,7 +224,7 @@ namespace Invite.Host
             foreach (Label l in Descendants(cell).OfType<Label>().Where(Visible))
                 if (Shown(LabelText(l)))
                     sb.Append(sb.Length > 0 ? " | " : "").Append(LabelText(l));
-            return sb.ToString();
+            return sb.ToString().Replace("\n", " / ");
         }
 
         private static bool Visible(Element e)
@@ -368,14 +371,19 @@ namespace Invite.Host
             CrossGeolocator.Current.Fix = latitude == null ? null : new Position { Latitude = latitude.Value, Longitude = longitude.Value };
 
         /// <summary>Waits until the screen shows the text; throws with the screen after the timeout.</summary>
-        public string WaitFor(string text, int seconds = 15)
+        public string WaitFor(string text, int seconds = 15) => Wait(screen => screen.Contains(text), $"'{text}' did not show", seconds);
+
+        /// <summary>Waits until the screen no longer shows the text.</summary>
+        public string WaitGone(string text, int seconds = 15) => Wait(screen => !screen.Contains(text), $"'{text}' did not go", seconds);
+
+        private string Wait(Func<string, bool> done, string failure, int seconds)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
             string screen;
-            while (!(screen = Screen()).Contains(text))
+            while (!done(screen = Screen()))
             {
                 if (DateTime.Now > end)
-                    throw new TimeoutException($"'{text}' did not show; the screen:\n{screen}");
+                    throw new TimeoutException($"{failure}; the screen:\n{screen}");
                 Thread.Sleep(50);
             }
             return screen;

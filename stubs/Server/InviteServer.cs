@@ -52,6 +52,7 @@ namespace Invite.Server
             var server = new InviteServer(app, state);
             server.MapUsuarios();
             server.MapUnidades();
+            server.MapContactos();
             app.Start();
             server.BaseUrl = app.Urls.First().TrimEnd('/') + "/";
             return server;

@@ -69,6 +69,15 @@ namespace Invite.Server
         public string Comentarios { get; set; }
     }
 
+    public class Contact
+    {
+        public int Clave { get; set; }
+        public int Usuario { get; set; }
+        public string Nombre { get; set; }
+        public string Correo { get; set; }
+        public string Telefono { get; set; }
+    }
+
     public class DeviceToken
     {
         public int Usuario { get; set; }
@@ -84,6 +93,7 @@ namespace Invite.Server
         public List<Assignment> Assignments { get; set; } = new List<Assignment>();
         public List<GroupLink> GroupLinks { get; set; } = new List<GroupLink>();
         public List<JoinRequest> JoinRequests { get; set; } = new List<JoinRequest>();
+        public List<Contact> Contacts { get; set; } = new List<Contact>();
         public List<DeviceToken> Devices { get; set; } = new List<DeviceToken>();
 
         /// <summary>What the server "sends" (e-mails, invitations): written here and to its console.</summary>

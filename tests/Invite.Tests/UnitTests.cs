@@ -130,8 +130,7 @@ namespace Invite.Tests
             Host.Tap("Víctor Ramos > *");
             Host.WaitFor("Eliminar del grupo");
             Host.Answer("Eliminar");
-            Host.Idle();
-            Assert.DoesNotContain("Víctor Ramos", Host.Idle());
+            Host.WaitGone("Víctor Ramos");
             Assert.Empty(Server.State.GroupLinks);
             Assert.DoesNotContain(Server.State.Assignments, a => a.Usuario == 2);
         }

@@ -260,18 +260,16 @@ namespace Invite.Host
         // ---- using it ----
 
         /// <summary>
-        /// Taps what shows this text: a button, a tappable label, a toolbar item, a tab or a list row. "row > text"
-        /// taps the tappable label with that text ("*": the first one) inside the first row that contains "row".
+        /// Taps what shows this text: a button, a tappable label, a toolbar item, a tab or a list row. "A > B" taps
+        /// the button or tappable label B ("*": the first one) inside the first list row that contains A, or inside
+        /// the block around the label A.
         /// </summary>
         public void Tap(string text) => Do(() =>
         {
             string[] parts = text.Split(" > ");
             if (parts.Length == 2)
             {
-                var (list, cell, _) = FindRow(parts[0]);
-                Label label = Descendants(cell).OfType<Label>().FirstOrDefault(l => Visible(l) && (LabelText(l) == parts[1] || parts[1] == "*") && Tappable(l) != null)
-                    ?? throw new InvalidOperationException($"no '{parts[1]}' in row '{parts[0]}'");
-                SendTap(label);
+                TapInside(FindRowOrBlock(parts[0]), parts[1]);
                 return;
             }
             Element root = (Top() as ContentPage)?.Content;
@@ -287,6 +285,32 @@ namespace Invite.Host
             var row = FindRow(text);
             row.list.NotifyRowTapped(row.index, row.cell);
         });
+
+        /// <summary>A list row that contains the text, else the innermost layout around a label with that text that holds a button.</summary>
+        private Element FindRowOrBlock(string text)
+        {
+            Element root = (Top() as ContentPage)?.Content;
+            if (Tree(root).OfType<ListView>().Any(list => Visible(list) && Rows(list).Any(c => RowText(c).Contains(text))))
+                return FindRow(text).cell;
+            Label label = Tree(root).OfType<Label>().FirstOrDefault(l => Visible(l) && LabelText(l) == text)
+                ?? throw new InvalidOperationException($"nothing shows '{text}'");
+            for (Element e = label.Parent; e != null && !(e is Page); e = e.Parent)
+                if (Descendants(e).Any(d => d is Button))
+                    return e;
+            throw new InvalidOperationException($"no button around '{text}'");
+        }
+
+        /// <summary>Taps the button or tappable label with this text ("*": the first one) inside the element.</summary>
+        private static void TapInside(Element container, string text)
+        {
+            View target = Descendants(container).OfType<View>().FirstOrDefault(v => Visible(v) && v.IsEnabled
+                && ((v is Button b && (b.Text == text || text == "*")) || (v is Label l && (LabelText(l) == text || text == "*") && Tappable(l) != null)))
+                ?? throw new InvalidOperationException($"nothing to tap shows '{text}' there");
+            if (target is Button button)
+                ((IButtonController)button).SendClicked();
+            else
+                SendTap(target);
+        }
 
         private static void SendTap(View view)
         {

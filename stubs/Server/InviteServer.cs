@@ -53,6 +53,7 @@ namespace Invite.Server
             server.MapUsuarios();
             server.MapUnidades();
             server.MapContactos();
+            server.MapRecursos();
             app.Start();
             server.BaseUrl = app.Urls.First().TrimEnd('/') + "/";
             return server;

@@ -78,6 +78,38 @@ namespace Invite.Server
         public string Telefono { get; set; }
     }
 
+    /// <summary>A bookable facility of a complex: opening hours cut into slots, each taking CitasPorSlot bookings.</summary>
+    public class Facility
+    {
+        public int Clave { get; set; }
+        public int ConjuntoHabitacional { get; set; }
+        public string Nombre { get; set; }
+        public short Orden { get; set; }
+        public bool IsActive { get; set; }
+        public TimeSpan HoraApertura { get; set; }
+        public TimeSpan HoraCierre { get; set; }
+        public decimal TiempoSlot { get; set; }
+        public short CitasPorSlot { get; set; }
+        public byte TipoPermisoSolicita { get; set; }
+        public List<int> Lista { get; set; } = new List<int>();
+        public bool IsAdministradorRequerido { get; set; }
+        public long? ArchivoImagen { get; set; }
+        public string ImagenBase64 { get; set; }
+    }
+
+    public class Booking
+    {
+        public int Clave { get; set; }
+        public int Usuario { get; set; }
+        public int Recurso { get; set; }
+        public DateTime FechaSolicitud { get; set; }
+        public TimeSpan HoraInicio { get; set; }
+        public TimeSpan HoraFin { get; set; }
+        public byte Estatus { get; set; }
+        public string Comentario { get; set; }
+        public DateTime FechaCreacion { get; set; }
+    }
+
     public class DeviceToken
     {
         public int Usuario { get; set; }
@@ -94,6 +126,8 @@ namespace Invite.Server
         public List<GroupLink> GroupLinks { get; set; } = new List<GroupLink>();
         public List<JoinRequest> JoinRequests { get; set; } = new List<JoinRequest>();
         public List<Contact> Contacts { get; set; } = new List<Contact>();
+        public List<Facility> Facilities { get; set; } = new List<Facility>();
+        public List<Booking> Bookings { get; set; } = new List<Booking>();
         public List<DeviceToken> Devices { get; set; } = new List<DeviceToken>();
 
         /// <summary>What the server "sends" (e-mails, invitations): written here and to its console.</summary>

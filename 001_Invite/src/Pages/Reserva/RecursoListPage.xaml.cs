@@ -107,6 +107,7 @@ namespace Invite.Pages.Reserva
             }catch(Exception ex)
             {
                 aWaiting.Hide();
+                this.lstView.SelectedItem = null;
                 ex.WriteLine();
                 await alertComponent.DisplayError(ex.Message);
             }

@@ -286,7 +286,7 @@ namespace Invite.Host
             row.list.NotifyRowTapped(row.index, row.cell);
         });
 
-        /// <summary>A list row that contains the text, else the innermost layout around a label with that text that holds a button.</summary>
+        /// <summary>A list row that contains the text, else the innermost layout around a label with that text that holds something else to tap.</summary>
         private Element FindRowOrBlock(string text)
         {
             Element root = (Top() as ContentPage)?.Content;
@@ -295,9 +295,9 @@ namespace Invite.Host
             Label label = Tree(root).OfType<Label>().FirstOrDefault(l => Visible(l) && LabelText(l) == text)
                 ?? throw new InvalidOperationException($"nothing shows '{text}'");
             for (Element e = label.Parent; e != null && !(e is Page); e = e.Parent)
-                if (Descendants(e).Any(d => d is Button))
+                if (Descendants(e).Any(d => d is Button || (d != label && d is Label l && Tappable(l) != null)))
                     return e;
-            throw new InvalidOperationException($"no button around '{text}'");
+            throw new InvalidOperationException($"nothing to tap around '{text}'");
         }
 
         /// <summary>Taps the button or tappable label with this text ("*": the first one) inside the element.</summary>
@@ -316,7 +316,7 @@ namespace Invite.Host
         {
             View target = Tappable(view);
             foreach (TapGestureRecognizer g in target.GestureRecognizers.OfType<TapGestureRecognizer>())
-                g.SendTapped(view);
+                g.SendTapped(target);
         }
 
         private (ListView list, Cell cell, int index) FindRow(string text)
@@ -338,6 +338,9 @@ namespace Invite.Host
             object found = Top().FindByName(name) ?? NavigationTop().FindByName(name)
                 ?? Tree((Top() as ContentPage)?.Content).OfType<InputView>().FirstOrDefault(i => Visible(i) && i.Placeholder == name)
                 ?? throw new InvalidOperationException($"no input named '{name}'");
+            // As on the phone: the input takes the focus, gets its value, and loses the focus when done.
+            var view = found as VisualElement;
+            view?.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
             switch (found)
             {
                 case InputView input: input.Text = value; break;
@@ -347,6 +350,7 @@ namespace Invite.Host
                 case Picker picker: picker.SelectedItem = picker.Items.First(i => i == value); break;
                 default: throw new InvalidOperationException($"'{name}' takes no input");
             }
+            view?.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
         });
 
         /// <summary>Shows every row of the named list (or of all lists) as scrolling does, so the page can load more.</summary>

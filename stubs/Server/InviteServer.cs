@@ -54,6 +54,7 @@ namespace Invite.Server
             server.MapUnidades();
             server.MapContactos();
             server.MapRecursos();
+            server.MapInvitaciones();
             app.Start();
             server.BaseUrl = app.Urls.First().TrimEnd('/') + "/";
             return server;

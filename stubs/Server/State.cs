@@ -110,6 +110,29 @@ namespace Invite.Server
         public DateTime FechaCreacion { get; set; }
     }
 
+    /// <summary>One guest's invitation on one date; invitations created together share a Header.</summary>
+    public class Invitation
+    {
+        public int Clave { get; set; }
+        public int Header { get; set; }
+        public int Unidad { get; set; }
+        public int Usuario { get; set; }
+        public int Contacto { get; set; }
+        public DateTime Fecha { get; set; }
+        public DateTime HoraInicio { get; set; }
+        public DateTime HoraFin { get; set; }
+        public byte TodoDia { get; set; }
+        public byte RequiereCoche { get; set; }
+        public int? Tipo { get; set; }
+        public string Comentario { get; set; }
+        public byte EsMultiusuario { get; set; }
+        public byte SeRepite { get; set; }
+        public int TipoRepeticion { get; set; }
+        public byte Estatus { get; set; }
+        public byte? EstatusSinCaducidad { get; set; }
+        public DateTime? FechaAutoriza { get; set; }
+    }
+
     public class DeviceToken
     {
         public int Usuario { get; set; }
@@ -128,6 +151,7 @@ namespace Invite.Server
         public List<Contact> Contacts { get; set; } = new List<Contact>();
         public List<Facility> Facilities { get; set; } = new List<Facility>();
         public List<Booking> Bookings { get; set; } = new List<Booking>();
+        public List<Invitation> Invitations { get; set; } = new List<Invitation>();
         public List<DeviceToken> Devices { get; set; } = new List<DeviceToken>();
 
         /// <summary>What the server "sends" (e-mails, invitations): written here and to its console.</summary>

@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Invite.Pages.Invitacion;
+using Invite.Server;
+using Invite.VO.Invitacion;
+using Xunit;
+
+namespace Invite.Tests
+{
+    public class InvitationTests : AppTest
+    {
+        private static readonly DateTime Monday = NextMonday();
+
+        private static DateTime NextMonday()
+        {
+            DateTime day = DateTime.Today.AddDays(7);
+            while (day.DayOfWeek != DayOfWeek.Monday)
+                day = day.AddDays(1);
+            return day;
+        }
+
+        private static string Day(DateTime date) => date.ToString("yyyy-MM-dd");
+
+        /// <summary>Signs in with contacts Ana and Beto and opens the unit's workspace on "Invitar".</summary>
+        private void OpenWorkspace()
+        {
+            Server.State.Contacts.Add(new Contact { Clave = 1, Usuario = 1, Nombre = "Ana", Correo = "ana@example.com" });
+            Server.State.Contacts.Add(new Contact { Clave = 2, Usuario = 1, Nombre = "Beto", Telefono = "5511" });
+            SignIn();
+            Host.WaitFor("Mi departamento");
+            Host.Tap("Mi departamento");
+            Host.WaitFor("tabs: [Invitar]");
+        }
+
+        private void AddGuest(string nombre)
+        {
+            Host.Tap("AGREGAR");
+            Host.WaitFor("row: " + nombre);
+            Host.Tap(nombre);
+            Host.WaitFor("== InvitacionPage");
+        }
+
+        private void Send()
+        {
+            Host.Tap("ENVIAR");
+            Host.WaitFor("¿Confirma que desea enviar la invitación a sus contactos seleccionados?");
+            Host.Answer("Aceptar");
+            Host.WaitFor("alert: Aviso / Se generaron");
+            Host.Answer("Aceptar");
+        }
+
+        private string Repeat(string kind, params string[] days)
+        {
+            Host.Tap("REPETIR");
+            Host.WaitFor("== InvitacionRepetirPage");
+            Host.Tap("Repetir Invitación");
+            Host.Answer(kind);
+            if (days.Length > 0)
+            {
+                Host.Tap("Días");
+                Host.WaitFor("== InvitacionRepetirDiasListPage");
+                foreach (string day in days)
+                    Host.Tap(day);
+                Host.Back();
+                Host.WaitFor("== InvitacionRepetirPage");
+            }
+            return Settle();
+        }
+
+        /// <summary>The repetition page recomputes its dates a quarter second after a change.</summary>
+        private string Settle()
+        {
+            System.Threading.Thread.Sleep(400);
+            return Host.Idle();
+        }
+
+        private void Until(DateTime hasta)
+        {
+            Host.Type("dtFecha", Day(hasta));
+            Settle();
+        }
+
+        private List<DateTime> Planned() => Host.Ui.Invoke(() => ((Xamarin.Forms.StackLayout)((InvitacionRepetirPage)Host.CurrentPage).FindByName("lstViewFechas"))
+            .Children.Select(c => c.BindingContext).OfType<Invite.ViewModel.ListViewItem>().Select(i => (DateTime)i.Data).ToList());
+
+        [Fact]
+        public void CreatesAnInvitationPerContactAndClearsTheForm()
+        {
+            OpenWorkspace();
+            Host.Type("tpHoraInicio", "00:00");
+            Host.Tap("ENVIAR");
+            Host.WaitFor("Error al validar los datos del formulario.");
+            Host.Answer("Aceptar");
+            string screen = Host.Idle();
+            Assert.Contains("El campo Hora Inicio debe ser mayor a la Hora Actual.", screen);
+            Assert.Contains("Favor de seleccionar Tipo de Visita.", screen);
+            Assert.Contains("Favor de ingresar al menos un Contacto.", screen);
+
+            Host.Type("dtFecha", Day(Monday));
+            Host.Type("tpHoraInicio", "10:00");
+            Host.Type("tpHoraFin", "12:30");
+            Host.Type("swRequiereCoche", "on");
+            Host.Type("txtComentarios", "Traer credencial");
+            Host.Tap("Servicio");
+            AddGuest("Ana");
+            AddGuest("Ana");
+            AddGuest("Beto");
+            Assert.Single(Host.Screen().Split('\n'), l => l == "label: Ana");
+            Host.Tap("Beto > *");
+            Assert.DoesNotContain("label: Beto", Host.Idle());
+            AddGuest("Beto");
+            Send();
+
+            Assert.Equal(new[] { 1, 2 }, Server.State.Invitations.Select(i => i.Contacto).OrderBy(c => c));
+            Invitation first = Server.State.Invitations[0];
+            Assert.Equal((Monday.AddHours(10), Monday.AddHours(12.5), (byte)1, 2, "Traer credencial", (byte)1, (byte)0),
+                (first.HoraInicio, first.HoraFin, first.RequiereCoche, first.Tipo.Value, first.Comentario, first.EsMultiusuario, first.SeRepite));
+            screen = Host.Idle();
+            Assert.DoesNotContain("label: Ana", screen);
+            Assert.Contains("editor txtComentarios: \n", screen);
+            Assert.Contains($"date dtFecha: {Day(DateTime.Today)}", screen);
+            Host.Tap("Mis Invitaciones");
+            Host.WaitFor("row: Ana");
+
+            Host.Tap("Invitar");
+            AddGuest("Ana");
+            Host.Tap("CANCELAR");
+            Host.Answer("Aceptar");
+            Assert.DoesNotContain("label: Ana", Host.Idle());
+        }
+
+        [Fact]
+        public void SendsARepeatingInvitationWithTheComputedDates()
+        {
+            OpenWorkspace();
+            Host.Type("dtFecha", Day(Monday));
+            Host.Tap("REPETIR");
+            Host.WaitFor("== InvitacionRepetirPage");
+            Host.Tap("OK");
+            screenHas("Es requerido seleccionar el Tipo de Reunión.", "Es requerido ingresar Días Planificados.");
+            Host.Back();
+
+            Repeat("Semanalmente", "Lunes", "Miércoles");
+            Until(Monday.AddDays(13));
+            Host.Tap("OK");
+            Host.WaitFor("== InvitacionPage");
+            Host.Tap("Invitado");
+            AddGuest("Ana");
+            Send();
+            Assert.Equal(new[] { 0, 2, 7, 9 }.Select(d => Monday.AddDays(d)), Server.State.Invitations.Select(i => i.Fecha));
+            Assert.All(Server.State.Invitations, i => Assert.Equal((byte)1, i.SeRepite));
+
+            Host.Type("dtFecha", Day(Monday));
+            Repeat("Sin caducidad", "Viernes");
+            Host.Tap("OK");
+            Host.Tap("Invitado");
+            AddGuest("Ana");
+            AddGuest("Beto");
+            Host.Tap("ENVIAR");
+            Host.Answer("Aceptar");
+            Host.WaitFor("En invitaciones que no caducan, seleccionar solo un Contacto.");
+            Host.Tap("Beto > *");
+            Send();
+            Invitation sinCaducidad = Server.State.Invitations.Last();
+            Assert.Equal((Monday.AddDays(4), (byte?)1), (sinCaducidad.Fecha, sinCaducidad.EstatusSinCaducidad));
+        }
+
+        private void screenHas(params string[] texts)
+        {
+            string screen = Host.Idle();
+            Assert.All(texts, t => Assert.Contains(t, screen));
+        }
+
+        [Fact]
+        public void EachRepetitionKindYieldsItsDates()
+        {
+            OpenWorkspace();
+            Host.Type("dtFecha", Day(Monday));
+
+            Repeat("Diariamente", "Sábado", "Domingo");
+            Until(Monday.AddDays(13));
+            Assert.Equal(new[] { 5, 6, 12, 13 }.Select(d => Monday.AddDays(d)), Planned());
+            Host.Back();
+
+            Repeat("2 Semanas", "Lunes", "Miércoles");
+            Until(Monday.AddDays(30));
+            Assert.Equal(new[] { 0, 2, 14, 16, 28, 30 }.Select(d => Monday.AddDays(d)), Planned());
+            Host.Back();
+
+            DateTime first = new DateTime(Monday.Year, Monday.Month, 1).AddMonths(1);
+            Repeat("Mensualmente", "Día 1", "Día 31");
+            Until(first.AddMonths(2).AddDays(-1));
+            var monthly = new List<DateTime> { first, first.AddMonths(1) };
+            monthly.AddRange(new[] { first.AddDays(-1), first.AddMonths(1).AddDays(-1), first.AddMonths(2).AddDays(-1) }.Where(d => d.Day == 31 && d >= Monday));
+            Assert.Equal(monthly.OrderBy(d => d), Planned());
+            Host.Back();
+
+            Repeat("Personalizado");
+            foreach (int d in new[] { 3, 1, 3 })
+            {
+                Host.Type("dtFechaPersonalizada", Day(Monday.AddDays(d)));
+                Host.Tap("AGREGAR");
+            }
+            Assert.Equal(new[] { Monday.AddDays(1), Monday.AddDays(3) }, Planned());
+            Host.Tap("Martes, " + Monday.AddDays(1).ToString("dd/MM/yyyy") + " > *");
+            Assert.Equal(new[] { Monday.AddDays(3) }, Planned());
+        }
+    }
+}

@@ -206,5 +206,116 @@ namespace Invite.Tests
             Host.Tap("Martes, " + Monday.AddDays(1).ToString("dd/MM/yyyy") + " > *");
             Assert.Equal(new[] { Monday.AddDays(3) }, Planned());
         }
+        private Invitation AddInvitation(int clave, int contacto, DateTime fecha, int header = 0, byte seRepite = 0, byte multi = 0, int usuario = 1, byte? sinCaducidad = null, byte todoDia = 0)
+        {
+            var invitation = new Invitation
+            {
+                Clave = clave, Header = header == 0 ? clave : header, Unidad = 1, Usuario = usuario, Contacto = contacto, Fecha = fecha,
+                HoraInicio = fecha.AddHours(10), HoraFin = fecha.AddHours(11), SeRepite = seRepite, EsMultiusuario = multi,
+                EstatusSinCaducidad = sinCaducidad, TodoDia = todoDia, Tipo = 1,
+            };
+            Server.State.Invitations.Add(invitation);
+            return invitation;
+        }
+
+        private void OpenInvitations()
+        {
+            OpenWorkspace();
+            Host.Tap("Mis Invitaciones");
+        }
+
+        private List<InvitacionItem> Items() => Host.Ui.Invoke(() => ((InvitacionListPage)Host.CurrentPage).Items.ToList());
+
+        [Fact]
+        public void ListsTheUnitsInvitationsWithPagingAndTheNoExpirySwitch()
+        {
+            for (int i = 1; i <= 55; i++)
+                AddInvitation(i, 1, Monday.AddDays(i));
+            Server.State.Assignments.Add(new Assignment { Clave = 2, Unidad = 1, Usuario = 2, Nombre = "Casa" });
+            Server.State.Contacts.Add(new Contact { Clave = 3, Usuario = 2, Nombre = "Carla", Correo = "carla@example.com" });
+            AddInvitation(56, 3, Monday.AddDays(100), usuario: 2).Estatus = 1;
+            AddInvitation(57, 2, Monday, sinCaducidad: 1);
+            OpenInvitations();
+            Host.WaitFor("row: Carla");
+            Assert.Equal(50, Items().Count);
+            System.Threading.Thread.Sleep(2100);
+            Host.Scroll();
+            Host.WaitFor("row: Ana | " + Monday.AddDays(1).ToString("dd/MM/yyyy"));
+            List<InvitacionItem> items = Items();
+            Assert.Equal(56, items.Count);
+            Assert.Equal(('\uF00C', false, "VR"), (items[0].IconoEstatus.Value, items[0].Editable, items[0].Abrev));
+            Assert.Equal(('\uF02B', true, "DM"), (items[1].IconoEstatus.Value, items[1].Editable, items[1].Abrev));
+            Assert.DoesNotContain("Beto", Host.Screen());
+
+            Host.Type("swSinCaducidad", "on");
+            Host.WaitGone("row: Ana");
+            Host.WaitFor("row: Beto");
+            Assert.Single(Items());
+        }
+
+        [Fact]
+        public void ResendsAnOwnPendingInvitation()
+        {
+            AddInvitation(1, 1, Monday);
+            OpenInvitations();
+            Host.WaitFor("row: Ana");
+            Host.Tap("Ana > *");
+            Host.Answer("Reenviar");
+            Host.WaitFor("La invitación se reenvió correctamente.");
+            Assert.Equal("invitación 1 reenviada a Ana (ana@example.com)", Server.State.Log.Last());
+        }
+
+        [Fact]
+        public void CancelsAnInvitationForAllItsGuests()
+        {
+            AddInvitation(1, 1, Monday, header: 1, seRepite: 1, multi: 1);
+            AddInvitation(2, 2, Monday, header: 1, seRepite: 1, multi: 1);
+            AddInvitation(3, 1, Monday.AddDays(7), header: 1, seRepite: 1, multi: 1);
+            OpenInvitations();
+            Host.WaitFor("row: Beto");
+            Host.Tap($"Ana | {Monday:dd/MM/yyyy} > *");
+            Host.Answer("Cancelar");
+            string screen = Host.WaitFor("== InvitacionCancelarPage");
+            Assert.Contains("label: Cancelar todas las repeticiones futuras", screen);
+            Host.Type("swTodosInvitados", "on");
+            Host.Tap("CONFIRMAR");
+            Host.WaitFor("La invitación se canceló correctamente.");
+            Host.Answer("Aceptar");
+            Host.WaitFor("== InvitacionListPage");
+            Host.WaitFor("row: Beto");
+            Assert.Equal(new byte[] { 9, 9, 0 }, Server.State.Invitations.Select(i => i.Estatus));
+            Assert.Equal(new[] { '\uF02B', '\uF00D', '\uF00D' }, Items().Select(i => i.IconoEstatus.Value));
+        }
+
+        [Fact]
+        public void ReschedulesAnInvitationButNotARepeatingAllDayOne()
+        {
+            AddInvitation(1, 1, Monday);
+            AddInvitation(2, 2, Monday.AddDays(1), seRepite: 1, todoDia: 1);
+            OpenInvitations();
+            Host.WaitFor("row: Beto");
+            Host.Tap("Beto > *");
+            Host.Answer("Recalendarizar");
+            Assert.Contains("NO SE PUEDE RECALENDARIZAR", Host.WaitFor("== InvitacionRecalendarizarPage"));
+            Assert.Throws<InvalidOperationException>(() => Host.Tap("CONFIRMAR"));
+            Host.Back();
+
+            Host.Tap("Ana > *");
+            Host.Answer("Recalendarizar");
+            Host.WaitFor("== InvitacionRecalendarizarPage");
+            Host.Type("dtFecha", Day(DateTime.Today));
+            Host.Type("tpHoraInicio", "00:00");
+            Host.Tap("CONFIRMAR");
+            Host.Answer("Aceptar");
+            Host.WaitFor("El campo Hora Inicio debe ser mayor a la Hora Actual.");
+            Host.Type("dtFecha", Day(Monday.AddDays(2)));
+            Host.Type("tpHoraInicio", "16:00");
+            Host.Type("tpHoraFin", "18:00");
+            Host.Tap("CONFIRMAR");
+            Host.WaitFor("La invitación se recalendarizó correctamente.");
+            Host.Answer("Aceptar");
+            Host.WaitFor($"row: Ana | {Monday.AddDays(2):dd/MM/yyyy}");
+            Assert.Equal((Monday.AddDays(2).AddHours(16), Monday.AddDays(2).AddHours(18)), (Server.State.Invitations[0].HoraInicio, Server.State.Invitations[0].HoraFin));
+        }
     }
 }

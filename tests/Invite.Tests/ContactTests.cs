@@ -32,7 +32,7 @@ namespace Invite.Tests
             OpenContacts();
             Host.WaitFor("row: Contacto 50");
             Assert.DoesNotContain("Contacto 51", Host.Screen());
-            Thread.Sleep(2100);
+            Thread.Sleep(2500);
             Host.Scroll();
             Host.WaitFor("row: Zoe");
 

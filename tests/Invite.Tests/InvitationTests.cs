@@ -238,7 +238,7 @@ namespace Invite.Tests
             OpenInvitations();
             Host.WaitFor("row: Carla");
             Assert.Equal(50, Items().Count);
-            System.Threading.Thread.Sleep(2100);
+            System.Threading.Thread.Sleep(2500);
             Host.Scroll();
             Host.WaitFor("row: Ana | " + Monday.AddDays(1).ToString("dd/MM/yyyy"));
             List<InvitacionItem> items = Items();

@@ -36,7 +36,7 @@ namespace Invite.Tests
             Host.Type("sBar", "Privada");
             Host.WaitFor("row: Privada 50 |");
             Assert.DoesNotContain("Privada 51 |", Host.Idle());
-            Thread.Sleep(2100);
+            Thread.Sleep(2500);
             Host.Scroll();
             Host.WaitFor("row: Privada 55 |");
             Host.Tap("Privada 3 |");

@@ -68,6 +68,7 @@ namespace Invite.Host
                 current = this;
                 // A fresh phone: no open dialog, every permission granted, no GPS fix.
                 Dialog.Showing.Clear();
+                ui.Unhandled.Clear();
                 Plugin.Permissions.CrossPermissions.Current.Refused.Clear();
                 CrossGeolocator.Current.Fix = null;
                 Xamarin.Forms.Forms.Context = new Android.Content.Context(DataDir);

@@ -52,6 +52,8 @@ namespace Invite.Tests
         {
             host?.Dispose();
             server?.Stop();
+            if (Directory.Exists(DataDir))
+                Directory.Delete(DataDir, true);
             Assert.Empty(host?.Unhandled ?? new System.Collections.Generic.List<Exception>());
         }
     }

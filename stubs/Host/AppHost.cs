@@ -339,8 +339,10 @@ namespace Invite.Host
             object found = Top().FindByName(name) ?? NavigationTop().FindByName(name)
                 ?? Tree((Top() as ContentPage)?.Content).OfType<InputView>().FirstOrDefault(i => Visible(i) && i.Placeholder == name)
                 ?? throw new InvalidOperationException($"no input named '{name}'");
-            // As on the phone: the input takes the focus, gets its value, and loses the focus when done.
+            // As on the phone: a disabled input takes nothing; the input takes the focus, gets its value, and loses the focus when done.
             var view = found as VisualElement;
+            if (view != null && !view.IsEnabled)
+                throw new InvalidOperationException($"'{name}' is disabled");
             view?.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
             switch (found)
             {

@@ -52,8 +52,8 @@ namespace Invite.Tests
         {
             host?.Dispose();
             server?.Stop();
-            if (Directory.Exists(DataDir))
-                Directory.Delete(DataDir, true);
+            try { Directory.Delete(DataDir, true); }
+            catch (IOException) { }
             Assert.Empty(host?.Unhandled ?? new System.Collections.Generic.List<Exception>());
         }
     }

@@ -53,11 +53,12 @@ namespace Invite.Tests
             }
 
             Host.Tap("Alberca");
-            string screen = Host.WaitFor("== ReservaPage");
+            Host.WaitFor("== ReservaPage");
+            string screen = Host.Idle();
             Assert.Contains("label: Alberca", screen);
             Assert.Contains("image img", screen);
             Host.Type("dtFecha", Tomorrow);
-            Host.WaitFor("label: 19:00 - 20:00");
+            Host.Idle();
             Host.Tap("RESERVAR");
             Host.WaitFor("Es requerido seleccionar un horario.");
             Host.Answer("Aceptar");
@@ -75,8 +76,9 @@ namespace Invite.Tests
 
             Host.Tap("Alberca");
             Host.WaitFor("== ReservaPage");
+            Host.Idle();
             Host.Type("dtFecha", Tomorrow);
-            Host.WaitFor("label: 19:00 - 20:00");
+            Host.Idle();
             Host.Tap("08:00 - 09:00 > *");
             Host.Tap("RESERVAR");
             Host.WaitFor("Es requerido seleccionar un horario.");

@@ -283,7 +283,7 @@ namespace Invite.Host
             if (tool != null) { ((IMenuItemController)tool).Activate(); return; }
             if (NavigationTop() is TabbedPage tabs && tabs.Children.FirstOrDefault(c => c.Title == text) is Page tab)
             { tabs.CurrentPage = tab; return; }
-            var row = FindRow(text);
+            var row = FindRow(text) ?? throw new InvalidOperationException($"nothing to tap shows '{text}'");
             row.list.NotifyRowTapped(row.index, row.cell);
         });
 
@@ -291,8 +291,8 @@ namespace Invite.Host
         private Element FindRowOrBlock(string text)
         {
             Element root = (Top() as ContentPage)?.Content;
-            if (Tree(root).OfType<ListView>().Any(list => Visible(list) && Rows(list).Any(c => RowText(c).Contains(text))))
-                return FindRow(text).cell;
+            if (FindRow(text) is { } row)
+                return row.cell;
             Label label = Tree(root).OfType<Label>().FirstOrDefault(l => Visible(l) && LabelText(l) == text)
                 ?? throw new InvalidOperationException($"nothing shows '{text}'");
             for (Element e = label.Parent; e != null && !(e is Page); e = e.Parent)
@@ -320,7 +320,8 @@ namespace Invite.Host
                 g.SendTapped(target);
         }
 
-        private (ListView list, Cell cell, int index) FindRow(string text)
+        /// <summary>The first visible list row that contains the text; null when none does.</summary>
+        private (ListView list, Cell cell, int index)? FindRow(string text)
         {
             Element root = (Top() as ContentPage)?.Content;
             foreach (ListView list in Tree(root).OfType<ListView>().Where(Visible))
@@ -330,7 +331,7 @@ namespace Invite.Host
                 if (i >= 0)
                     return (list, cells[i], i);
             }
-            throw new InvalidOperationException($"nothing to tap shows '{text}'");
+            return null;
         }
 
         /// <summary>Sets the input named by x:Name or placeholder: an entry's, editor's or search bar's text, a date, a time, a switch (on/off) or a picker's item.</summary>

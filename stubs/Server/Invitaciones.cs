@@ -22,7 +22,7 @@ namespace Invite.Server
                 List<DateTime> fechas = vo.Repetir?.Fecha ?? new List<DateTime> { vo.Fecha.Value.Date };
                 if (fechas.Count == 0)
                     throw new ApiError("Favor de revisar los datos.", ("Fecha", "No hay días planificados."));
-                int header = State.Invitations.Select(i => i.Header).DefaultIfEmpty(0).Max() + 1;
+                int header = State.Next(State.Invitations, i => i.Header);
                 bool sinCaducidad = vo.Repetir?.TipoRepeticion == 6;
                 foreach (DateTime fecha in fechas)
                     foreach (int contacto in contactos)

@@ -138,7 +138,9 @@ namespace Invite.Tests
             Host.Tap("REPETIR");
             Host.WaitFor("== InvitacionRepetirPage");
             Host.Tap("OK");
-            screenHas("Es requerido seleccionar el Tipo de Reunión.", "Es requerido ingresar Días Planificados.");
+            string screen = Host.Idle();
+            Assert.Contains("Es requerido seleccionar el Tipo de Reunión.", screen);
+            Assert.Contains("Es requerido ingresar Días Planificados.", screen);
             Host.Back();
 
             Repeat("Semanalmente", "Lunes", "Miércoles");
@@ -164,12 +166,6 @@ namespace Invite.Tests
             Send();
             Invitation sinCaducidad = Server.State.Invitations.Last();
             Assert.Equal((Monday.AddDays(4), (byte?)1), (sinCaducidad.Fecha, sinCaducidad.EstatusSinCaducidad));
-        }
-
-        private void screenHas(params string[] texts)
-        {
-            string screen = Host.Idle();
-            Assert.All(texts, t => Assert.Contains(t, screen));
         }
 
         [Fact]

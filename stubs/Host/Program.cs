@@ -5,7 +5,7 @@ using Invite.Host;
 
 string dataDir = args.Length > 0 ? args[0] : System.IO.Path.Combine(Environment.CurrentDirectory, "invite-data");
 using var host = new AppHost(dataDir);
-Console.WriteLine("commands: show | tap TEXT (row > TEXT) | type NAME VALUE | answer BUTTON | scroll [LIST] | back | push EVENTO [opened] | gps LAT LON | gps none | wait TEXT | quit");
+Console.WriteLine("commands: show | tap TEXT (row > TEXT) | type NAME VALUE (\"NAME\" with spaces) | answer BUTTON | scroll [LIST] | back | push EVENTO [opened] | gps LAT LON | gps none | wait TEXT | quit");
 Console.Write(host.Idle());
 string line;
 while ((line = Console.ReadLine()) != null)
@@ -18,7 +18,11 @@ while ((line = Console.ReadLine()) != null)
         {
             case "show": break;
             case "tap": host.Tap(rest); break;
-            case "type": host.Type(rest.Split(' ', 2)[0], rest.Contains(' ') ? rest.Split(' ', 2)[1] : ""); break;
+            case "type":
+                // A name with spaces (a placeholder) is quoted: type "Correo electrónico" VALUE
+                string[] nameValue = rest.StartsWith("\"") ? rest.Substring(1).Split('"', 2) : rest.Split(' ', 2);
+                host.Type(nameValue[0], nameValue.Length > 1 ? nameValue[1].TrimStart() : "");
+                break;
             case "answer": host.Answer(rest); break;
             case "scroll": host.Scroll(rest == "" ? null : rest); break;
             case "back": host.Back(); break;

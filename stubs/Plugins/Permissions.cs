@@ -6,9 +6,9 @@ using Plugin.Permissions.Abstractions;
 
 namespace Plugin.Permissions.Abstractions
 {
-    public enum Permission { Unknown, Calendar, Camera, Contacts, Location, Microphone, Phone, Photos, Reminders, Sensors, Sms, Storage, Speech, LocationAlways, LocationWhenInUse, MediaLibrary }
+    public enum Permission { Calendar, Camera, Contacts, Location, Microphone, Phone, Photos, Storage, MediaLibrary }
 
-    public enum PermissionStatus { Denied, Disabled, Granted, Restricted, Unknown }
+    public enum PermissionStatus { Denied, Granted }
 }
 
 namespace Plugin.Permissions
@@ -23,14 +23,7 @@ namespace Plugin.Permissions
         /// <summary>Permissions the user refuses at the prompt.</summary>
         public HashSet<Permission> Refused { get; } = new HashSet<Permission>();
 
-        /// <summary>How many times the app sent the user to its settings.</summary>
-        public int SettingsOpened { get; private set; }
-
-        public bool OpenAppSettings()
-        {
-            SettingsOpened++;
-            return true;
-        }
+        public bool OpenAppSettings() => true;
     }
 
     public abstract class BasePermission

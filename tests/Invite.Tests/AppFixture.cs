@@ -40,6 +40,18 @@ namespace Invite.Tests
             return Host.Idle();
         }
 
+        /// <summary>Scrolls the lists to their end until the text shows, as a person scrolls again: a page ignores a scroll within 2 s of its last load.</summary>
+        protected string ScrollUntil(string text)
+        {
+            DateTime end = DateTime.Now.AddSeconds(15);
+            while (true)
+            {
+                Host.Scroll();
+                try { return Host.WaitFor(text, 1); }
+                catch (TimeoutException) when (DateTime.Now < end) { }
+            }
+        }
+
         protected AppHost Start()
         {
             host?.Dispose();

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Invite.Server;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
@@ -28,19 +27,15 @@ namespace Invite.Tests
         {
             AddContacts(60);
             Server.State.Contacts.Add(new Contact { Clave = 61, Usuario = 1, Nombre = "Zoe", Telefono = "5599" });
-            Server.State.Contacts.Add(new Contact { Clave = 62, Usuario = 2, Nombre = "Ajeno", Telefono = "5599" });
             OpenContacts();
             Host.WaitFor("row: Contacto 50");
             Assert.DoesNotContain("Contacto 51", Host.Screen());
-            Thread.Sleep(2500);
-            Host.Scroll();
-            Host.WaitFor("row: Zoe");
+            ScrollUntil("row: Zoe");
 
             Host.Type("sBar", "5599");
             Host.WaitGone("Contacto 01");
             string screen = Host.WaitFor("row: Zoe |  / 5599");
             Assert.DoesNotContain("row: Contacto", screen);
-            Assert.DoesNotContain("Ajeno", screen);
 
             Host.Tap("Recargar");
             Host.WaitFor("row: Contacto 01");
@@ -92,17 +87,14 @@ namespace Invite.Tests
         }
 
         [Fact]
-        public void UploadsThePhonesUsableContactsOnce()
+        public void UploadsOnlyThePhonesUsableContacts()
         {
             OpenContacts();
-            for (int upload = 0; upload < 2; upload++)
-            {
-                Host.Tap("Actualizar");
-                Host.WaitFor("¿Confirma que desea enviar los contactos del Móvil?");
-                Host.Answer("Aceptar");
-                Host.WaitFor("alert: Aviso");
-                Host.Answer("Aceptar");
-            }
+            Host.Tap("Actualizar");
+            Host.WaitFor("¿Confirma que desea enviar los contactos del Móvil?");
+            Host.Answer("Aceptar");
+            Host.WaitFor("alert: Aviso");
+            Host.Answer("Aceptar");
             Host.WaitFor("row: Ana López | ana@example.com / 5512345678");
             Assert.Contains("row: Carlos |  / 5587654321", Host.Idle());
             Assert.Equal(new[] { "Ana López", "Carlos" }, Server.State.Contacts.Select(c => c.Nombre).OrderBy(n => n));

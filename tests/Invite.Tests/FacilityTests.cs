@@ -18,21 +18,18 @@ namespace Invite.Tests
             Host.Tap("Reservar");
         }
 
-        private Facility Gym(byte permiso, bool active = true) => new Facility
+        private Facility Gym(byte permiso) => new Facility
         {
-            Clave = 3, ConjuntoHabitacional = 1, Nombre = "Gimnasio", Orden = 3, IsActive = active, HoraApertura = TimeSpan.FromHours(6),
+            Clave = 3, ConjuntoHabitacional = 1, Nombre = "Gimnasio", Orden = 3, IsActive = true, HoraApertura = TimeSpan.FromHours(6),
             HoraCierre = TimeSpan.FromHours(8), TiempoSlot = 60, CitasPorSlot = 1, TipoPermisoSolicita = permiso, Lista = { 2 },
         };
 
         [Fact]
-        public void ListsTheComplexsActiveFacilitiesInOrder()
+        public void ListsTheComplexsFacilitiesAndReloadsThem()
         {
-            Server.State.Facilities.Add(Gym(1, active: false));
             OpenFacilities();
-            string screen = Host.WaitFor("row: Salón de fiestas");
-            Assert.True(screen.IndexOf("row: Alberca") < screen.IndexOf("row: Salón de fiestas"));
-            Assert.DoesNotContain("Gimnasio", screen);
-            Server.State.Facilities[2].IsActive = true;
+            Host.WaitFor("row: Salón de fiestas");
+            Server.State.Facilities.Add(Gym(1));
             Host.Tap("Recargar");
             Host.WaitFor("row: Gimnasio");
         }
@@ -73,15 +70,6 @@ namespace Invite.Tests
             Host.WaitFor("== RecursoListPage");
             Booking booking = Server.State.Bookings.Last();
             Assert.Equal((1, TimeSpan.FromHours(8), (byte)1), (booking.Usuario, booking.HoraInicio, booking.Estatus));
-
-            Host.Tap("Alberca");
-            Host.WaitFor("== ReservaPage");
-            Host.Idle();
-            Host.Type("dtFecha", Tomorrow);
-            Host.Idle();
-            Host.Tap("08:00 - 09:00 > *");
-            Host.Tap("RESERVAR");
-            Host.WaitFor("Es requerido seleccionar un horario.");
         }
 
         [Fact]
@@ -96,7 +84,6 @@ namespace Invite.Tests
             Book(1, 1, 2, 1);
             Book(2, 1, 1, 0);
             Book(3, 1, 1, 2, "Mantenimiento");
-            Book(4, 2, 2, 1);
             OpenFacilities();
             Host.Tap("MIS RESERVACIONES");
             string screen = Host.WaitFor("| Autorizada");

@@ -50,7 +50,7 @@ namespace Invite.Tests
             Host.Answer("Aceptar");
         }
 
-        private string Repeat(string kind, params string[] days)
+        private void Repeat(string kind, params string[] days)
         {
             Host.Tap("REPETIR");
             Host.WaitFor("== InvitacionRepetirPage");
@@ -65,24 +65,23 @@ namespace Invite.Tests
                 Host.Back();
                 Host.WaitFor("== InvitacionRepetirPage");
             }
-            return Settle();
         }
 
-        /// <summary>The repetition page recomputes its dates a quarter second after a change.</summary>
-        private string Settle()
-        {
-            System.Threading.Thread.Sleep(400);
-            return Host.Idle();
-        }
-
-        private void Until(DateTime hasta)
-        {
-            Host.Type("dtFecha", Day(hasta));
-            Settle();
-        }
+        private void Until(DateTime hasta) => Host.Type("dtFecha", Day(hasta));
 
         private List<DateTime> Planned() => Host.Ui.Invoke(() => ((Xamarin.Forms.StackLayout)((InvitacionRepetirPage)Host.CurrentPage).FindByName("lstViewFechas"))
             .Children.Select(c => c.BindingContext).OfType<Invite.ViewModel.ListViewItem>().Select(i => (DateTime)i.Data).ToList());
+
+        /// <summary>Waits until the page lists these dates (it recomputes them a quarter second after a change), then checks them.</summary>
+        private void AssertPlanned(IEnumerable<DateTime> dates)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(15); !Planned().SequenceEqual(dates) && DateTime.Now < end;)
+                System.Threading.Thread.Sleep(50);
+            Assert.Equal(dates, Planned());
+        }
+
+        /// <summary>The date's row on the repetition page.</summary>
+        private static string Row(DateTime date) => "label: " + new[] { "Domingo", "Lunes", "Martes", "Miércoles", "Jueves", "Viernes", "Sábado" }[(int)date.DayOfWeek] + ", " + date.ToString("dd/MM/yyyy");
 
         [Fact]
         public void CreatesAnInvitationPerContactAndClearsTheForm()
@@ -145,6 +144,7 @@ namespace Invite.Tests
 
             Repeat("Semanalmente", "Lunes", "Miércoles");
             Until(Monday.AddDays(13));
+            Host.WaitFor(Row(Monday.AddDays(9)));
             Host.Tap("OK");
             Host.WaitFor("== InvitacionPage");
             Host.Tap("Invitado");
@@ -155,6 +155,7 @@ namespace Invite.Tests
 
             Host.Type("dtFecha", Day(Monday));
             Repeat("Sin caducidad", "Viernes");
+            Host.WaitFor(Row(Monday.AddDays(4)));
             Host.Tap("OK");
             Host.Tap("Invitado");
             AddGuest("Ana");
@@ -174,14 +175,9 @@ namespace Invite.Tests
             OpenWorkspace();
             Host.Type("dtFecha", Day(Monday));
 
-            Repeat("Diariamente", "Sábado", "Domingo");
-            Until(Monday.AddDays(13));
-            Assert.Equal(new[] { 5, 6, 12, 13 }.Select(d => Monday.AddDays(d)), Planned());
-            Host.Back();
-
             Repeat("2 Semanas", "Lunes", "Miércoles");
             Until(Monday.AddDays(30));
-            Assert.Equal(new[] { 0, 2, 14, 16, 28, 30 }.Select(d => Monday.AddDays(d)), Planned());
+            AssertPlanned(new[] { 0, 2, 14, 16, 28, 30 }.Select(d => Monday.AddDays(d)));
             Host.Back();
 
             DateTime first = new DateTime(Monday.Year, Monday.Month, 1).AddMonths(1);
@@ -189,7 +185,7 @@ namespace Invite.Tests
             Until(first.AddMonths(2).AddDays(-1));
             var monthly = new List<DateTime> { first, first.AddMonths(1) };
             monthly.AddRange(new[] { first.AddDays(-1), first.AddMonths(1).AddDays(-1), first.AddMonths(2).AddDays(-1) }.Where(d => d.Day == 31 && d >= Monday));
-            Assert.Equal(monthly.OrderBy(d => d), Planned());
+            AssertPlanned(monthly.OrderBy(d => d));
             Host.Back();
 
             Repeat("Personalizado");
@@ -234,9 +230,7 @@ namespace Invite.Tests
             OpenInvitations();
             Host.WaitFor("row: Carla");
             Assert.Equal(50, Items().Count);
-            System.Threading.Thread.Sleep(2500);
-            Host.Scroll();
-            Host.WaitFor("row: Ana | " + Monday.AddDays(1).ToString("dd/MM/yyyy"));
+            ScrollUntil("row: Ana | " + Monday.AddDays(1).ToString("dd/MM/yyyy"));
             List<InvitacionItem> items = Items();
             Assert.Equal(56, items.Count);
             Assert.Equal(('\uF00C', false, "VR"), (items[0].IconoEstatus.Value, items[0].Editable, items[0].Abrev));

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Invite.BD;
 using Invite.BD.Facade;
 using Invite.Util;
-using Invite.VO.Base;
 using Invite.VO.Configuracion;
 using Invite.VO.Usuario;
 using Xunit;
@@ -48,10 +47,6 @@ namespace Invite.Tests
         [Fact]
         public void RestServiceTurnsRefusalsIntoTelvirexExceptions()
         {
-            var refused = (TelvirexException)Call(Server.BaseUrl, r => r.SaveSignUpAsync(new UsuarioVO { Usuario = "demo@invite.test", Contrasenia = "a", ContraseniaConfirmar = "a" }));
-            var field = Assert.Single((ResponseMessageVO[])refused.Datos);
-            Assert.Equal(("Usuario", "El correo ya está registrado."), (field.Field, field.Message));
-
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;

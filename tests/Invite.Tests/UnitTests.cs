@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using Invite.Server;
 using Xunit;
 
@@ -36,9 +35,7 @@ namespace Invite.Tests
             Host.Type("sBar", "Privada");
             Host.WaitFor("row: Privada 50 |");
             Assert.DoesNotContain("Privada 51 |", Host.Idle());
-            Thread.Sleep(2500);
-            Host.Scroll();
-            Host.WaitFor("row: Privada 55 |");
+            ScrollUntil("row: Privada 55 |");
             Host.Tap("Privada 3 |");
             Host.WaitFor("link: Privada 3");
             Host.Type("txtNumero", "B-12");

@@ -107,7 +107,7 @@ namespace Invite.Droid.Renderers
 
                 if (borderStyle == BorderStyle.Rect)
                 {
-                    // Square tints the existing background only while focused. SrcAtop keeps the
+                    // Rect tints the existing background only while focused. SrcAtop keeps the
                     // background's own transparency.
                     if (Control.HasFocus && Control.Background != null)
                     {

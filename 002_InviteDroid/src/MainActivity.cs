@@ -19,6 +19,8 @@ namespace Invite.Droid
         {
             base.OnCreate(bundle);
 
+            // The permission prompt (Plugin.Permissions, also used by the Geolocator) needs the current activity.
+            Plugin.CurrentActivity.CrossCurrentActivity.Current.Init(this, bundle);
             Xamarin.Forms.Forms.Init(this, bundle);
             PushNotificationManager.ProcessIntent(this, Intent);
 
@@ -31,6 +33,12 @@ namespace Invite.Droid
                 }
             }
             LoadApplication(new App(data));
+        }
+
+        public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
+        {
+            Plugin.Permissions.PermissionsImplementation.Current.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+            base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
         }
 
         protected override void OnNewIntent(Intent intent)

@@ -80,9 +80,6 @@ namespace Invite.Tests
             Assert.Equal(dates, Planned());
         }
 
-        /// <summary>The date's row on the repetition page.</summary>
-        private static string Row(DateTime date) => "label: " + new[] { "Domingo", "Lunes", "Martes", "Miércoles", "Jueves", "Viernes", "Sábado" }[(int)date.DayOfWeek] + ", " + date.ToString("dd/MM/yyyy");
-
         [Fact]
         public void CreatesAnInvitationPerContactAndClearsTheForm()
         {
@@ -144,7 +141,7 @@ namespace Invite.Tests
 
             Repeat("Semanalmente", "Lunes", "Miércoles");
             Until(Monday.AddDays(13));
-            Host.WaitFor(Row(Monday.AddDays(9)));
+            AssertPlanned(new[] { 0, 2, 7, 9 }.Select(d => Monday.AddDays(d)));
             Host.Tap("OK");
             Host.WaitFor("== InvitacionPage");
             Host.Tap("Invitado");
@@ -155,7 +152,7 @@ namespace Invite.Tests
 
             Host.Type("dtFecha", Day(Monday));
             Repeat("Sin caducidad", "Viernes");
-            Host.WaitFor(Row(Monday.AddDays(4)));
+            AssertPlanned(new[] { Monday.AddDays(4) });
             Host.Tap("OK");
             Host.Tap("Invitado");
             AddGuest("Ana");

@@ -9,12 +9,12 @@ namespace Invite
     public partial class App : Application
     {
         /// <summary>
-        /// App-wide lower bound for dates, parsed once when the App type is first used.
+        /// App-wide lower bound for dates, the same under every culture and calendar.
         /// </summary>
-        public static System.DateTime MinimumDate = System.DateTime.Parse("Jan 1 2000");
+        public static System.DateTime MinimumDate = new System.DateTime(2000, 1, 1);
         /// <summary>
         /// Upper bound paired with MinimumDate.
         /// </summary>
-        public static System.DateTime MaximumDate = System.DateTime.Parse("Dec 31 2050");
+        public static System.DateTime MaximumDate = new System.DateTime(2050, 12, 31);
     }
 }

@@ -83,6 +83,8 @@ namespace Invite
             CrossPushNotification.Current.OnTokenRefresh -= this.OnTokenRefresh;
             CrossPushNotification.Current.OnNotificationReceived -= this.OnNotificationReceived;
             CrossPushNotification.Current.OnNotificationOpened -= this.OnNotificationOpened;
+            CrossPushNotification.Current.OnNotificationDeleted -= OnNotificationDeleted;
+            CrossPushNotification.Current.OnNotificationError -= OnNotificationError;
             if (Device.RuntimePlatform == Device.iOS)
             {
                 CrossPushNotification.Current.OnNotificationAction -= this.OnNotificationOpened;
@@ -109,17 +111,19 @@ namespace Invite
                 CrossPushNotification.Current.OnNotificationAction += this.OnNotificationOpened;//no existe para Android
             }
 
-            // These lambdas cannot be removed by ReleasePushNotification, so each OnStart adds one
-            // more logging handler for deleted and error events.
-            CrossPushNotification.Current.OnNotificationDeleted += (s, p) =>
-            {
-                Extensiones.WriteLine("App.OnNotificationDeleted");
-            };
+            // Static, so ReleasePushNotification removes them even when an earlier App added them.
+            CrossPushNotification.Current.OnNotificationDeleted += OnNotificationDeleted;
+            CrossPushNotification.Current.OnNotificationError += OnNotificationError;
+        }
 
-            CrossPushNotification.Current.OnNotificationError += (s, p) =>
-            {
-                Extensiones.WriteLine(string.Format("App.OnNotificationError: {0}", p.Message));
-            };
+        private static void OnNotificationDeleted(object s, PushNotificationDataEventArgs p)
+        {
+            Extensiones.WriteLine("App.OnNotificationDeleted");
+        }
+
+        private static void OnNotificationError(object s, PushNotificationErrorEventArgs p)
+        {
+            Extensiones.WriteLine(string.Format("App.OnNotificationError: {0}", p.Message));
         }
         #endregion
 

@@ -43,9 +43,18 @@ namespace Invite.Host
             {
                 Device.PlatformServices = new HostPlatform(ui);
                 DependencyService.Register<ISystemResourcesProvider, HostResources>();
-                MessagingCenter.Subscribe<Page, AlertArguments>(ui, Page.AlertSignalName, (p, a) => current?.alerts.Add(a));
-                MessagingCenter.Subscribe<Page, ActionSheetArguments>(ui, Page.ActionSheetSignalName, (p, a) => current?.sheets.Add(a));
+                // As on the phone, only a page on the current app's screen stack shows a dialog: not a popped page,
+                // nor one of an earlier start (another activity).
+                MessagingCenter.Subscribe<Page, AlertArguments>(ui, Page.AlertSignalName, (p, a) => { if (Shows(p)) current.alerts.Add(a); });
+                MessagingCenter.Subscribe<Page, ActionSheetArguments>(ui, Page.ActionSheetSignalName, (p, a) => { if (Shows(p)) current.sheets.Add(a); });
             });
+        }
+
+        private static bool Shows(Element page)
+        {
+            while (page.Parent != null)
+                page = page.Parent;
+            return current != null && page == current.App;
         }
 
         /// <summary>
@@ -207,6 +216,7 @@ namespace Invite.Host
             Picker p => $"picker {Name(p)}: {p.SelectedItem}",
             Image i => i.Source == null ? null : $"image {Name(i)}",
             ListView lv => $"list {Name(lv)}:",
+            ActivityIndicator a => a.IsRunning ? "loading" : null,
             _ => null,
         };
 

@@ -95,8 +95,8 @@ namespace Invite.Tests
             Host.Answer("Aceptar");
             Host.WaitFor("alert: Aviso");
             Host.Answer("Aceptar");
-            Host.WaitFor("row: Ana López | ana@example.com / 5512345678");
-            Assert.Contains("row: Carlos |  / 5587654321", Host.Idle());
+            // Both rows come in one load, which may follow another: the list is waited for whole.
+            Assert.Contains("row: Ana López | ana@example.com / 5512345678", Host.WaitFor("row: Carlos |  / 5587654321"));
             Assert.Equal(new[] { "Ana López", "Carlos" }, Server.State.Contacts.Select(c => c.Nombre).OrderBy(n => n));
 
             File.WriteAllText(Path.Combine(DataDir, "contacts.json"), "[{ \"FirstName\": \"Sin\", \"Phones\": [{ \"Type\": \"Work\", \"Number\": \"1\" }] }]");

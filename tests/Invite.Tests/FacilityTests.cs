@@ -99,6 +99,20 @@ namespace Invite.Tests
             Assert.Equal(2, screen.Split('\n').Count(l => l.StartsWith("  row:")));
             Assert.Contains("| Autorizada", screen);
             Assert.DoesNotContain("| Pendiente", screen);
+
+            for (int i = 4; i <= 55; i++)
+                Book(i, 1, 2, 2, $"Reserva {i}");
+            Host.Tap("Recargar");
+            Host.WaitFor("| Reserva 55 |");
+            lock (Server.State)
+            {
+                // A reload while the next page is still on its way starts again from the first page.
+                ScrollUntil("loading");
+                Host.Tap("Recargar");
+                Book(56, 1, 2, 2, "Reserva nueva");
+            }
+            screen = Host.WaitFor("| Reserva nueva |");
+            Assert.Equal(50, screen.Split('\n').Count(l => l.StartsWith("  row:")));
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Invite.Tests
             validator.Validate();
             Assert.Equal(new[] { "nombre requerido", "correo", "contraseña larga", "distintas", "url" }, validator.ErrorList.ConvertAll(e => e.Message));
 
-            vo.Nombre = "Al"; vo.Usuario = "al@invite.test"; vo.Contrasenia = vo.ContraseniaConfirmar = "x"; vo.CodigoArn = "http://127.0.0.1:5080/";
+            vo.Nombre = "Al"; vo.Usuario = "Al@Invite.test"; vo.Contrasenia = vo.ContraseniaConfirmar = "x"; vo.CodigoArn = "http://127.0.0.1:5080/";
             validator.Validate();
             Assert.False(validator.HasErrors);
         }

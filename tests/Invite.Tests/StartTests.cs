@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using Invite.Pages.Login;
 using Invite.ViewModel;
 using Xunit;
@@ -14,6 +16,23 @@ namespace Invite.Tests
             string screen = Host.Idle();
             Assert.Contains("El campo Usuario/Correo es requerido.", screen);
             Assert.Contains("El campo Contraseña es requerido.", screen);
+        }
+
+        [Fact]
+        public void AppLoadsOnAPhoneWithAnotherCalendar()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+            try
+            {
+                // The App type's first use on such a phone.
+                typeof(App).TypeInitializer.Invoke(null, null);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal((new DateTime(2000, 1, 1), new DateTime(2050, 12, 31)), (App.MinimumDate, App.MaximumDate));
         }
 
         [Fact]

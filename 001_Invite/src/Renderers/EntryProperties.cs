@@ -18,11 +18,7 @@ namespace Invite.Renderers
         {
             return (BorderStyle)bo.GetValue(BorderStyleProperty);
         }
-        /// <summary>
-        /// The value is typed Command but stored in a BorderStyle property; for a Command that
-        /// check fails and SetValue does not store it.
-        /// </summary>
-        public static void SetBorderStyle(BindableObject bo, Command value)
+        public static void SetBorderStyle(BindableObject bo, BorderStyle value)
         {
             bo.SetValue(BorderStyleProperty, value);
         }
@@ -41,7 +37,7 @@ namespace Invite.Renderers
         {
             return (float)bo.GetValue(BorderWidthProperty);
         }
-        public static void SetBorderWidth(BindableObject bo, Command value)
+        public static void SetBorderWidth(BindableObject bo, float value)
         {
             bo.SetValue(BorderWidthProperty, value);
         }
@@ -59,7 +55,7 @@ namespace Invite.Renderers
         {
             return (float)bo.GetValue(BorderCornerRadiusProperty);
         }
-        public static void SetBorderCornerRadius(BindableObject bo, Command value)
+        public static void SetBorderCornerRadius(BindableObject bo, float value)
         {
             bo.SetValue(BorderCornerRadiusProperty, value);
         }
@@ -77,7 +73,7 @@ namespace Invite.Renderers
         {
             return (Color)bo.GetValue(BorderColorProperty);
         }
-        public static void SetBorderColor(BindableObject bo, Command value)
+        public static void SetBorderColor(BindableObject bo, Color value)
         {
             bo.SetValue(BorderColorProperty, value);
         }

@@ -177,10 +177,10 @@ namespace Invite.Util
             string regEx = @"^(?(\"")(\"".+?(?<!\\)\""@)|(([0-9a-z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-z])@))" +
                             @"(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-z][-\w]*[0-9a-z]*\.)+[a-z0-9][\-a-z0-9]{0,22}[a-z0-9]))$";
 
-            if (Regex.IsMatch(value.ToString(), regEx))
+            if (Regex.IsMatch(value.ToString(), regEx, RegexOptions.IgnoreCase))
             {
                 // check there is nothing left after removing all valid matches
-                if (Regex.Replace(value.ToString(), regEx, string.Empty).Length == 0)
+                if (Regex.Replace(value.ToString(), regEx, string.Empty, RegexOptions.IgnoreCase).Length == 0)
                 {
                     return true;
                 }
@@ -205,9 +205,8 @@ namespace Invite.Util
                 return false;
             }
 
-            // The dot is not escaped, so any single character may sit between the two digit
-            // groups; "12,5" passes as well as "12.5".
-            var match = System.Text.RegularExpressions.Regex.Match(value.ToString(), @"^[0-9]+(.[0-9]+)?$");
+            // Digits with an optional decimal point: "12.5" passes, "12a5" does not.
+            var match = System.Text.RegularExpressions.Regex.Match(value.ToString(), @"^[0-9]+(\.[0-9]+)?$");
 
             return match.Success;
         }

@@ -20,8 +20,9 @@ namespace Invite.Droid.Renderers
         {
             base.OnElementChanged(e);
 
-            // Exact type match, so subclasses of Editor keep the platform background.
-            if (e.NewElement.GetType() == typeof(Xamarin.Forms.Editor))
+            // Exact type match, so subclasses of Editor keep the platform background; a detach (no
+            // new element) changes nothing.
+            if (e.NewElement?.GetType() == typeof(Xamarin.Forms.Editor))
             {
                 //Dar propiedades para cambiar el color
                 Control.Background = CreateBackgroundShape(e.NewElement.BackgroundColor.ToAndroid());

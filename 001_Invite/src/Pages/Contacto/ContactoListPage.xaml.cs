@@ -114,6 +114,7 @@ namespace Invite.Pages.Contacto
             catch (Exception ae)
             {
                 ae.WriteLine();
+                await alertComponent.DisplayError(ae.Message);
             }
             finally
             {
@@ -236,8 +237,12 @@ namespace Invite.Pages.Contacto
             return Navigation.PushAsync(pg);
         }
 
-        private void UpdateList()
+        private async void UpdateList()
         {
+            // A load still running is waited for, so its rows are cleared too and the reload is
+            // not skipped.
+            while (lstView.IsRefreshing || aIndicatorTop.IsRunning || aIndicatorBottom.IsRunning)
+                await Task.Delay(100);
             Items.Clear();
             // Clearing the search text raises OnSearchTextChanged, which reloads the list itself.
             // FillList is called directly only when the text is already empty, so each path
@@ -268,10 +273,10 @@ namespace Invite.Pages.Contacto
                 return;
             }
 
-            // This reuses FillList's busy test so a search never clears Items while a page is
-            // still being appended.
-            if (lstView.IsRefreshing || aIndicatorTop.IsRunning || aIndicatorBottom.IsRunning)
-                return;
+            // This waits on FillList's busy test so a search never clears Items while a page is
+            // still being appended, and still runs once that page is in.
+            while (lstView.IsRefreshing || aIndicatorTop.IsRunning || aIndicatorBottom.IsRunning)
+                await Task.Delay(100);
 
             Items.Clear();
             FillList();

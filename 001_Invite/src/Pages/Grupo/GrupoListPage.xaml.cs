@@ -57,6 +57,7 @@ namespace Invite.Pages.Grupo
 			catch (Exception ex)
 			{
 				ex.WriteLine();
+				await DisplayAlert("Error", ex.Message, "Aceptar");
 			}
 			finally
 			{
@@ -81,12 +82,12 @@ namespace Invite.Pages.Grupo
 			if (Device.RuntimePlatform == "Android")
 			{
 				// On Android, focus is set half a second after the push completes, on the
-				// continuation rather than straight after the await.
+				// continuation, which runs on the UI thread like the rest of the page.
 				await Navigation.PushAsync(page).ContinueWith(async t =>
 				{
 					await Task.Delay(500);
 					page.BuscarFocus();
-				});
+				}, TaskScheduler.FromCurrentSynchronizationContext());
 			}
 			else if (Device.RuntimePlatform == "iOS")
 			{

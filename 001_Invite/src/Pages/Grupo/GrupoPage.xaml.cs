@@ -206,8 +206,9 @@ namespace Invite.Pages.Grupo
             if (e.NewTextValue != sBar.Text)
                 return;
 
-            if (lstView.IsRefreshing || aIndicatorTop.IsRunning || aIndicatorBottom.IsRunning)
-                return;
+            // A load still running is waited for, so the new text is searched after it, not dropped.
+            while (lstView.IsRefreshing || aIndicatorTop.IsRunning || aIndicatorBottom.IsRunning)
+                await Task.Delay(100);
 
             // Clearing resets the paging cursor to the start for the new search text.
             Items.Clear();

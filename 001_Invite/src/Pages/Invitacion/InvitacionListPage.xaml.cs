@@ -176,8 +176,8 @@ namespace Invite.Pages.Invitacion
 
                     // Initials: first letter of the first word and first letter after the first
                     // space, e.g. "Ana Ruiz" gives "AR"; without a space the first two characters
-                    // are used, so a one-character name throws and the batch stops at the catch.
-                    newItem.Abrev = item.SocioMovilDesc.Contains(" ") ? item.SocioMovilDesc.Substring(0, 1) + item.SocioMovilDesc.Substring(item.SocioMovilDesc.IndexOf(" ") + 1, 1) : item.SocioMovilDesc.Substring(0, 2);
+                    // are used, or the whole name when it is shorter.
+                    newItem.Abrev = item.SocioMovilDesc.Contains(" ") ? item.SocioMovilDesc.Substring(0, 1) + item.SocioMovilDesc.Substring(item.SocioMovilDesc.IndexOf(" ") + 1, 1) : item.SocioMovilDesc.Substring(0, Math.Min(2, item.SocioMovilDesc.Length));
                     newItem.ColorAbrev = (item.SocioMovil == this.sesion.Usuario.SocioMovil ? Color.Green : Color.Black);
 
                     Items.Add(newItem);
@@ -186,8 +186,9 @@ namespace Invite.Pages.Invitacion
             }
             catch (Exception ex)
             {
-                // A failed load is only logged; rows added before the failure stay in the list.
+                // A failed load is shown; rows added before the failure stay in the list.
                 ex.WriteLine();
+                await DisplayAlert("Error", ex.Message, "Aceptar");
             }
             finally
             {
@@ -292,10 +293,16 @@ namespace Invite.Pages.Invitacion
             // it.
             filtroVO.FechaHoraServicio = null;
 
-            // Clearing first resets the paging offset to 0; if a load is already running, FillList
-            // returns and the list stays empty until the next reload.
-            this.Items.Clear();
-            FillList();
+            // A load already running is waited for; then clearing resets the paging offset to 0
+            // and the first page is loaded again.
+            async void Reload()
+            {
+                while (this.lstView.IsRefreshing || this.aIndicatorTop.IsRunning || this.aIndicatorBottom.IsRunning)
+                    await Task.Delay(100);
+                this.Items.Clear();
+                FillList();
+            }
+            Reload();
 
             return true;
         }
@@ -369,7 +376,7 @@ namespace Invite.Pages.Invitacion
             grlCorreo.Children.Add(lblCorreo);
 
             grlInvitadoPor.Children.Add(lblTotalInvitados);
-            grlInvitadoPor.Children.Add(lblIP);
+            grlInvitadoPor.Children.Add(lblInvitadoPor);
             grlInvitadoPor.Children.Add(lblIP);
 
             grvFechas.Children.Add(grlEstatus);

@@ -133,11 +133,11 @@ namespace Invite.Pages.Invitacion
             if (Device.RuntimePlatform == Device.Android)
             {
                 // On Android the search field gets focus half a second after the push finishes,
-                // not right away.
+                // not right away, on the UI thread.
                 await this.Navigation.PushAsync(page).ContinueWith(async (t) => {
                     await Task.Delay(500);
                     page.BuscarFocus();
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
             else if (Device.RuntimePlatform == Device.iOS)
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Invite.VO;
 using Invite.VO.Base;
@@ -160,6 +161,7 @@ namespace Invite.Pages.Reserva
             catch (Exception ex)
             {
                 ex.WriteLine();
+                await alertComponent.DisplayError(ex.Message);
             }
             finally
             {
@@ -175,8 +177,12 @@ namespace Invite.Pages.Reserva
                 }
             }
         }
-        private void UpdateList()
+        private async void UpdateList()
         {
+            // A load still running is waited for, so its rows are cleared too and the reload is
+            // not skipped.
+            while (this.lstView.IsRefreshing == true || this.aIndicatorTop.IsRunning == true || this.aIndicatorBottom.IsRunning == true)
+                await Task.Delay(100);
             this.Items.Clear();
             // A reload starts again from the first page.
             this.filtroVO.SkipCount = 0;

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace Invite.Pages.Reserva
@@ -219,11 +220,14 @@ namespace Invite.Pages.Reserva
             }
         }
 
-        void UpdateList()
+        async void UpdateList()
         {
             // A filter change or reload starts over: the rows are cleared and the offset goes back
             // to 0 before fetching, otherwise the new results would be appended after stale rows
-            // at a wrong offset.
+            // at a wrong offset. A load still running is waited for first, so its rows are cleared
+            // too and the new fetch is not skipped.
+            while (lstView.IsRefreshing || aIndicatorTop.IsRunning || aIndicatorBottom.IsRunning)
+                await Task.Delay(100);
             Items.Clear();
             filtroVO.SkipCount = 0;
             FillList();

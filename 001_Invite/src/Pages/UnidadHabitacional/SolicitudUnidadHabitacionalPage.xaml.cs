@@ -112,10 +112,10 @@ namespace Invite.Pages.UnidadHabitacional
 				await Navigation.PushAsync(page).ContinueWith(async t =>
 				{
 					// This waits after the push on Android before focusing the search field of the
-					// list page.
+					// list page, on the UI thread.
 					await System.Threading.Tasks.Task.Delay(500);
 					page.BuscarFocus();
-				});
+				}, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
 			}
 			else if (Device.RuntimePlatform == Device.iOS)
 			{

@@ -69,6 +69,7 @@ namespace Invite.Pages.UnidadHabitacional
             catch (Exception r)
             {
                 r.WriteLine();
+                await DisplayAlert("Error", r.Message, "Aceptar");
             }
             finally
             {

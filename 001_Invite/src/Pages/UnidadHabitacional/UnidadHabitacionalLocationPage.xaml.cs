@@ -111,9 +111,10 @@ namespace Invite.Pages.UnidadHabitacional
             }
             catch (Exception ex)
             {
-                // Exceptions here are only logged; if one is thrown after Show, the waiting
-                // indicator is never hidden.
+                // Hidden here too, so a failure after Show does not leave the page blocked.
+                this.aWaiting.Hide();
                 Extensiones.WriteLine(ex);
+                await DisplayAlert("Error", ex.Message, "Aceptar");
             }
         }
 

@@ -34,13 +34,13 @@ namespace Invite.BD.Facade.Base
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
 
         /// <summary>
-        /// Like the other helpers, ignores failures so cleanup in catch and finally never throws
-        /// over the original error.
+        /// Like RollBack and CloseConnection, ignores failures so cleanup in catch and finally never
+        /// throws over the original error; OpenConnection and Commit pass theirs to the caller.
         /// </summary>
         protected void Begin()
         {
@@ -82,7 +82,7 @@ namespace Invite.BD.Facade.Base
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
 

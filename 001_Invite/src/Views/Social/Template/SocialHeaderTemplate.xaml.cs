@@ -17,7 +17,7 @@ namespace Invite.Views.Social.Template
         /// direct sets. SetValue with an unchanged value raises no new change, so this does not
         /// loop.
         /// </summary>
-        public static BindableProperty TextProperty = BindableProperty.Create("Header", typeof(string), typeof(SocialHeaderStyleTemplate), string.Empty, BindingMode.OneWay, null, null, (bindable, oldValue, newValue) => { ((SocialHeaderStyleTemplate)bindable).Text = (string)newValue; });
+        public static BindableProperty TextProperty = BindableProperty.Create("Text", typeof(string), typeof(SocialHeaderStyleTemplate), string.Empty, BindingMode.OneWay, null, null, (bindable, oldValue, newValue) => { ((SocialHeaderStyleTemplate)bindable).Text = (string)newValue; });
         public string Text
         {
             get { return (string)GetValue(TextProperty); }

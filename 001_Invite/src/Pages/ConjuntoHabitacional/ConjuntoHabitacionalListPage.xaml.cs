@@ -105,9 +105,10 @@ namespace Invite.Pages.ConjuntoHabitacional
             }
             catch (Exception ex)
             {
-                // A failed request is logged and swallowed; the list keeps whatever was already
+                // A failed request is logged and shown; the list keeps whatever was already
                 // loaded.
                 ex.WriteLine();
+                await DisplayAlert("Error", ex.Message, "Aceptar");
             }
             finally
             {
@@ -129,11 +130,12 @@ namespace Invite.Pages.ConjuntoHabitacional
             await System.Threading.Tasks.Task.Delay(1000);
             // Runs one second after each keystroke and proceeds only if the text is still current,
             // so typing a burst of letters starts at most one search; fewer than three characters
-            // or a load already in progress also cancels it.
+            // also cancels it, and a load already in progress is waited for.
             if (String.IsNullOrEmpty(e.NewTextValue) || e.NewTextValue.Length < 3 ||
-                e.NewTextValue != sBar.Text ||
-                lstView.IsRefreshing || aIndicatorTop.IsRunning || aIndicatorBottom.IsRunning)
+                e.NewTextValue != sBar.Text)
                 return;
+            while (lstView.IsRefreshing || aIndicatorTop.IsRunning || aIndicatorBottom.IsRunning)
+                await System.Threading.Tasks.Task.Delay(100);
             Items.Clear();
             FillList();
         }

@@ -133,9 +133,10 @@ namespace Invite.Pages.Grupo
             }
             catch (Exception e)
             {
-                // Failures are only logged; the list keeps whatever it had and the finally block
+                // Failures are logged and shown; the list keeps whatever it had and the finally block
                 // still clears the indicator.
                 e.WriteLine();
+                await DisplayAlert("Error", e.Message, "Aceptar");
             }
             finally
             {

@@ -56,7 +56,7 @@ namespace Invite.Pages
 
             // Not awaited; the constructor returns while registration keeps polling for a token in
             // the background.
-            this.RegistrarDisposito();
+            this.RegistrarDispositivo();
         }
 
         private async void OnConfiguracionButtonClicked(object sender, EventArgs e)
@@ -181,7 +181,7 @@ namespace Invite.Pages
             await this.Navigation.PushAsync(pageCambiarContrasenia);
         }
 
-        private async void RegistrarDisposito()
+        private async void RegistrarDispositivo()
         {
             try
             {

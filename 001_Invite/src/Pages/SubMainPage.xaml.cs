@@ -40,35 +40,35 @@ namespace Invite.Pages
         private void ActivarModoInvitacion(UnidadHabitacionalVO unidadHabitacionalVO, bool conGrupos)
         {
 
-            var InvitacionPage = new InvitacionPage(sesion, unidadHabitacionalVO);
-            var InvitacionListPage = new InvitacionListPage(sesion, unidadHabitacionalVO);
-            var RecursoListPage = new RecursoListPage(sesion, unidadHabitacionalVO);
-            var ContactoListPage = new ContactoListPage(sesion) { IsEditarEliminar = true };
+            var invitacionPage = new InvitacionPage(sesion, unidadHabitacionalVO);
+            var invitacionListPage = new InvitacionListPage(sesion, unidadHabitacionalVO);
+            var recursoListPage = new RecursoListPage(sesion, unidadHabitacionalVO);
+            var contactoListPage = new ContactoListPage(sesion) { IsEditarEliminar = true };
             // ContactosPages is read when the tabs are built, so it has to be set before either
             // ActivarModoInvitacion call for the contacts tab to get a parent list.
-            ContactoListPage.PadreListPage = ContactosPages;
+            contactoListPage.PadreListPage = ContactosPages;
             // A successful contact action and a saved invitation both refresh the invitation list,
             // so that tab stays current when changes come from other tabs.
-            ContactoListPage.OnActionSuccess += () => {
-                InvitacionListPage.RefreshList();
+            contactoListPage.OnActionSuccess += () => {
+                invitacionListPage.RefreshList();
              };
-            InvitacionPage.ContactosPages = ContactoListPage;
-            InvitacionPage.OnInvitacionSaved += InvitacionListPage.RefreshList;
+            invitacionPage.ContactosPages = contactoListPage;
+            invitacionPage.OnInvitacionSaved += invitacionListPage.RefreshList;
 
 
-            Children.Add(InvitacionPage);
-            Children.Add(InvitacionListPage);
+            Children.Add(invitacionPage);
+            Children.Add(invitacionListPage);
 
             // The groups tab sits between the invitation list and the resource tab, so tab order
             // differs between the two modes.
             if (conGrupos)
             {
-                var GrupoListPage = new GrupoListPage(sesion, unidadHabitacionalVO);
+                var grupoListPage = new GrupoListPage(sesion, unidadHabitacionalVO);
 
-                Children.Add(GrupoListPage);
+                Children.Add(grupoListPage);
             }
-            Children.Add(RecursoListPage);
-            Children.Add(ContactoListPage);
+            Children.Add(recursoListPage);
+            Children.Add(contactoListPage);
 
         }
 

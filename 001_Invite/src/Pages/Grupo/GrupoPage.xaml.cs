@@ -28,7 +28,7 @@ namespace Invite.Pages.Grupo
 
         private DateTime UltBusqueda;
 
-        public GrupoPage(SesionVO                  sesion, UnidadHabitacionalVO unidadHabitacional)  
+        public GrupoPage(SesionVO sesion, UnidadHabitacionalVO unidadHabitacional)
         {
             Items = new ObservableCollection<ListViewItem>();
             InitializeComponent();

@@ -331,8 +331,8 @@ namespace Invite.Pages.Invitacion
             };
             Label lblNombre = new Label { Text = item.Nombre, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.EndAndExpand, TextColor = item.ColorEstatus };
 
-            Label lblTempalteL = new Label { Text = Convert.ToString('\uF073'), FontFamily = "FontAwesome", VerticalTextAlignment = TextAlignment.Center };
-            Label lblTempalteR = new Label { Text = item.FechaDesc, TextColor = Color.Black };
+            Label lblIconoFecha = new Label { Text = Convert.ToString('\uF073'), FontFamily = "FontAwesome", VerticalTextAlignment = TextAlignment.Center };
+            Label lblFecha = new Label { Text = item.FechaDesc, TextColor = Color.Black };
 
             Label lblAccion = new Label
             {
@@ -355,29 +355,29 @@ namespace Invite.Pages.Invitacion
             Label lblCorreo = new Label { Text = item.Correo, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand, LineBreakMode = LineBreakMode.WordWrap };
 
             StackLayout grlInvitadoPor = new StackLayout { Orientation = StackOrientation.Horizontal };
-            Label lblTotalInvitados = new Label { Text = item.Telefono, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.EndAndExpand };
-            Label lblInvitadoPor = new Label
+            Label lblTelefono = new Label { Text = item.Telefono, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.EndAndExpand };
+            Label lblIconoAutoriza = new Label
             {
                 Text = item.IconoAutoriza != null ? Convert.ToString(item.IconoAutoriza) : "",
                 FontFamily = "FontAwesome",
                 VerticalTextAlignment = TextAlignment.Center
             };
-            Label lblIP = new Label { Text = item.FechaAutorizaDesc, TextColor = Color.Black };
+            Label lblFechaAutoriza = new Label { Text = item.FechaAutorizaDesc, TextColor = Color.Black };
 
             BoxView separator = new BoxView { HeightRequest = 1 };
             separator.SetDynamicResource(BoxView.BackgroundColorProperty, "AccentColor");
 
             grlEstatus.Children.Add(lblIconoEstatus);
             grlEstatus.Children.Add(lblNombre);
-            grlEstatus.Children.Add(lblTempalteL);
-            grlEstatus.Children.Add(lblTempalteR);
+            grlEstatus.Children.Add(lblIconoFecha);
+            grlEstatus.Children.Add(lblFecha);
             grlEstatus.Children.Add(lblAccion);
 
             grlCorreo.Children.Add(lblCorreo);
 
-            grlInvitadoPor.Children.Add(lblTotalInvitados);
-            grlInvitadoPor.Children.Add(lblInvitadoPor);
-            grlInvitadoPor.Children.Add(lblIP);
+            grlInvitadoPor.Children.Add(lblTelefono);
+            grlInvitadoPor.Children.Add(lblIconoAutoriza);
+            grlInvitadoPor.Children.Add(lblFechaAutoriza);
 
             grvFechas.Children.Add(grlEstatus);
             grvFechas.Children.Add(grlCorreo);

@@ -205,11 +205,11 @@ namespace Invite.Pages.Invitacion
                 miVO.RequiereCoche = swRequiereCoche.IsToggled ? SiNo.Si : SiNo.No;
 
                 miVO.ContactoList = new List<int>();
-                var lstTipos = lstViewTiposVisitas.SelectedItem;
-                if (lstTipos != null)
+                var tipoSeleccionado = lstViewTiposVisitas.SelectedItem;
+                if (tipoSeleccionado != null)
                 {
                     // Clave 1 and 2 from FillTipoVisita are cast straight to TipoInvitacion.
-                    miVO.Tipo = (Invite.VO.Invitacion.TipoInvitacion)((ListViewItem)lstTipos).Clave;
+                    miVO.Tipo = (Invite.VO.Invitacion.TipoInvitacion)((ListViewItem)tipoSeleccionado).Clave;
                 }
                 foreach (ListViewItem item in Contactos)
                 {
@@ -378,10 +378,10 @@ namespace Invite.Pages.Invitacion
             ListViewItem entidad = (ListViewItem)lbl.BindingContext;
             this.Contactos.Remove(entidad);
                         
-            var crls = ((TappedEventArgs)e).Parameter;
-            if (crls != null)
+            var contenedor = ((TappedEventArgs)e).Parameter;
+            if (contenedor != null)
             {
-                lstViewContactos.Children.Remove((View)crls);
+                lstViewContactos.Children.Remove((View)contenedor);
             }
         }
 
@@ -435,7 +435,7 @@ namespace Invite.Pages.Invitacion
                 Orientation = StackOrientation.Vertical
             };
 
-            StackLayout contenedorVertical = new StackLayout
+            StackLayout contenedorHorizontal = new StackLayout
             {
                 Spacing = 0,
                 Orientation = StackOrientation.Horizontal,
@@ -483,12 +483,12 @@ namespace Invite.Pages.Invitacion
                 VerticalTextAlignment = TextAlignment.Center
             };
 
-            TapGestureRecognizer titTopTapeGestureRecognizer = new TapGestureRecognizer();
+            TapGestureRecognizer deleteTapGestureRecognizer = new TapGestureRecognizer();
             // The outer container is passed so that deleting a contact removes its whole row,
             // including the divider line.
-            titTopTapeGestureRecognizer.CommandParameter = contenedorPadre;
-            titTopTapeGestureRecognizer.Tapped += OnDeleteContactoTapped;
-            lblIcon.GestureRecognizers.Add(titTopTapeGestureRecognizer);
+            deleteTapGestureRecognizer.CommandParameter = contenedorPadre;
+            deleteTapGestureRecognizer.Tapped += OnDeleteContactoTapped;
+            lblIcon.GestureRecognizers.Add(deleteTapGestureRecognizer);
 
             StackLayout detailContainer = new StackLayout()
             {
@@ -516,12 +516,12 @@ namespace Invite.Pages.Invitacion
             renglon.Children.Add(detailContainer);
 
             row.Children.Add(renglon);
-            contenedorVertical.Children.Add(row);
+            contenedorHorizontal.Children.Add(row);
 
             //Pasa el Contexto
             contenedorPadre.BindingContext = entidad;
             //Agrega al padre
-            contenedorPadre.Children.Add(contenedorVertical);
+            contenedorPadre.Children.Add(contenedorHorizontal);
             contenedorPadre.Children.Add(boxView);
 
             lstViewContactos.Children.Add(contenedorPadre);

@@ -21,10 +21,10 @@ namespace Invite.Pages.Invitacion {
         public InvitacionRepetirDiasListPage(List<InvitacionRepetirDiaVO> dias)
         {
             items = dias;
-            // This has to run before FullList, because the rows are added to lstViewFechas, which
+            // This has to run before FillList, because the rows are added to lstViewFechas, which
             // only exists once the XAML is loaded.
             InitializeComponent();
-            FullList();
+            FillList();
         }
 
      
@@ -41,7 +41,7 @@ namespace Invite.Pages.Invitacion {
             ActionItemTapped?.Invoke(item);
         }
 
-        void FullList()
+        void FillList()
         {
             foreach(InvitacionRepetirDiaVO item in items)
             {
@@ -68,14 +68,14 @@ namespace Invite.Pages.Invitacion {
 
             };
 
-            var MoneyFrame = new StackLayout
+            var frameDia = new StackLayout
             {
                 Padding = new Thickness(0),
                 Spacing = 0,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
 
-            var MoneyHead = new StackLayout
+            var headDia = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 Padding = new Thickness(10),
@@ -83,7 +83,7 @@ namespace Invite.Pages.Invitacion {
             };
 
 
-            var lblTotal = new Label
+            var lblDescripcion = new Label
             {
                 Text = entidad.Descripcion,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -93,13 +93,13 @@ namespace Invite.Pages.Invitacion {
 
             // The check mark is a white tick drawn over a filled accent-colored circle, and the
             // row only toggles whether this grid is visible.
-            var gridChkNoServicio = new Grid
+            var gridCheck = new Grid
             {
                 Padding = new Thickness(0, 0, 5, 0),
 
             };
 
-            var iconNoServicio = new Label
+            var iconCirculo = new Label
             {
                 Text = Convert.ToString((char)0xF111),
                 FontFamily = "FontAwesome",
@@ -109,9 +109,9 @@ namespace Invite.Pages.Invitacion {
                 HorizontalOptions = LayoutOptions.Center,
                 HorizontalTextAlignment = TextAlignment.Center
             };
-            iconNoServicio.SetDynamicResource(Label.TextColorProperty, "AccentColor");
+            iconCirculo.SetDynamicResource(Label.TextColorProperty, "AccentColor");
 
-            var lbliconNoServicioU = new Label
+            var lblIconCheck = new Label
             {
                 Text = Convert.ToString((char)0xF00C),
                 FontFamily = "FontAwesome",
@@ -123,9 +123,9 @@ namespace Invite.Pages.Invitacion {
                 TextColor = Color.White
             };
 
-            gridChkNoServicio.Children.Add(iconNoServicio);
-            gridChkNoServicio.Children.Add(lbliconNoServicioU);
-            gridChkNoServicio.IsVisible = entidad.IsSeleccionado;
+            gridCheck.Children.Add(iconCirculo);
+            gridCheck.Children.Add(lblIconCheck);
+            gridCheck.IsVisible = entidad.IsSeleccionado;
 
             var grdGesture = new TapGestureRecognizer
             {
@@ -139,7 +139,7 @@ namespace Invite.Pages.Invitacion {
                 item.IsSeleccionado = !item.IsSeleccionado;
                 // The check mark is updated here by hand, because nothing binds its visibility to
                 // IsSeleccionado.
-                gridChkNoServicio.IsVisible = item.IsSeleccionado;
+                gridCheck.IsVisible = item.IsSeleccionado;
             };
 
             stk.GestureRecognizers.Add(grdGesture);
@@ -151,13 +151,13 @@ namespace Invite.Pages.Invitacion {
             };
             boxView.SetDynamicResource(VisualElement.BackgroundColorProperty, "AccentColor");
 
-            MoneyHead.Children.Add(lblTotal);
+            headDia.Children.Add(lblDescripcion);
 
-            MoneyFrame.Children.Add(MoneyHead);
+            frameDia.Children.Add(headDia);
 
-            stkTop.Children.Add(MoneyFrame);
+            stkTop.Children.Add(frameDia);
 
-            stkTop.Children.Add(gridChkNoServicio);
+            stkTop.Children.Add(gridCheck);
 
             stk.BindingContext = entidad;
 

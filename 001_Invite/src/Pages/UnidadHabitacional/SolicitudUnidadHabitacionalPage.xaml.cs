@@ -52,7 +52,7 @@ namespace Invite.Pages.UnidadHabitacional
 			{
 				vDisplay.ClearErrors();
 				aValidator.Validate();
-				// Validation must stop the save here, because lines 67–68 read Conjunto and the
+				// Validation must stop the save here, because the lines below read Conjunto and the
 				// custom rule is what guarantees it is not null.
 				if (aValidator.HasErrors)
 				{
@@ -71,27 +71,27 @@ namespace Invite.Pages.UnidadHabitacional
 
 				aWaiting.Show();
 				RestService aService = new RestService();
-				ResponseVO R = await aService.SaveSolicitudConjuntoAsync(aVO);
+				ResponseVO respuesta = await aService.SaveSolicitudConjuntoAsync(aVO);
 				aWaiting.Hide();
-				await this.DisplayAlert("Aviso", R.ResponseMessage, "Aceptar");
+				await this.DisplayAlert("Aviso", respuesta.ResponseMessage, "Aceptar");
 
 				if (this.Navigation.NavigationStack.FirstOrDefault() != null)
 				{
 					await this.Navigation.PopToRootAsync();
 				}
 			}
-			catch (TelvirexException Ex)
+			catch (TelvirexException ex)
 			{
 				// The waiting indicator is hidden before any alert so it does not stay over the
 				// dialog.
 				aWaiting.Hide();
-				vDisplay.ShowErrors(Ex);
-				await this.DisplayAlert("Error", Ex.MensajeUsuario, "Aceptar");
+				vDisplay.ShowErrors(ex);
+				await this.DisplayAlert("Error", ex.MensajeUsuario, "Aceptar");
 			}
-			catch (Exception Ex)
+			catch (Exception ex)
 			{
 				aWaiting.Hide();
-				await this.DisplayAlert("Error", Ex.Message, "Aceptar");
+				await this.DisplayAlert("Error", ex.Message, "Aceptar");
 			}
 		}
 

@@ -41,12 +41,12 @@ namespace Invite.Pages.UnidadHabitacional
         {
             // BeginRefresh sets IsRefreshing, so a second call while a load is running returns
             // here instead of filling the list twice.
-            if (govGrid.IsRefreshing)
+            if (lstView.IsRefreshing)
                 return;
             try
             {
                 Items.Clear();
-                govGrid.BeginRefresh();
+                lstView.BeginRefresh();
                 // The short delay lets the refresh indicator appear before the request starts.
                 await Task.Delay(500);
                 var rest = new RestService();
@@ -66,15 +66,15 @@ namespace Invite.Pages.UnidadHabitacional
                     });
                 }
             }
-            catch (Exception r)
+            catch (Exception ex)
             {
-                r.WriteLine();
-                await DisplayAlert("Error", r.Message, "Aceptar");
+                ex.WriteLine();
+                await DisplayAlert("Error", ex.Message, "Aceptar");
             }
             finally
             {
                 // Runs even when the request fails, so the refresh indicator never stays on.
-                govGrid.EndRefresh();
+                lstView.EndRefresh();
             }
         }
         private void OnRecargarButtonClicked(object sender, EventArgs e)

@@ -72,17 +72,17 @@ namespace Invite.Pages.UnidadHabitacional
                     return;
                 }
 
-                UnidadAsignaVO cmdo = (UnidadAsignaVO)this.BindingContext;
-                cmdo.Usuario = sesion.Usuario.Usuario;
-                cmdo.Contrasenia = sesion.Usuario.Contrasenia;
+                UnidadAsignaVO miVO = (UnidadAsignaVO)this.BindingContext;
+                miVO.Usuario = sesion.Usuario.Usuario;
+                miVO.Contrasenia = sesion.Usuario.Contrasenia;
                 // Value throws if UnidadAsigna has no value; the generic catch then shows that
                 // message.
-                cmdo.Clave = unidadHabitacional.UnidadAsigna.Value;
+                miVO.Clave = unidadHabitacional.UnidadAsigna.Value;
 
                 aWaiting.Show();
 
                 RestService restApiService = new RestService();
-                ResponseVO respuesta = await restApiService.UpdateNombreUnidadAsignaAsync(cmdo);
+                ResponseVO respuesta = await restApiService.UpdateNombreUnidadAsignaAsync(miVO);
 
                 aWaiting.Hide();
 

@@ -34,7 +34,7 @@ namespace Invite.ViewModel
         public char? IconoAccion
         {
             // The action icon is fixed for every row.
-            get { return '\uF142'; }
+            get { return Icons.UNICODE_ELLIPSIS; }
         }
         public object Data { get; set; }
         #endregion

@@ -95,7 +95,7 @@ namespace Invite.Pages.ConjuntoHabitacional
                         Encabezado = el.Descripcion,
                         Detalle = el.MunicipioEstadoPais + "\n" + el.CalleColoniaCp,
                         EntidadVO = el,
-                        Icon = '\uF00C',
+                        Icon = Icons.UNICODE_CHECK,
                     };
                     Items.Add(item);
                 }

@@ -104,7 +104,7 @@ namespace Invite.Pages.Contacto
                         Encabezado = item.Nombre,
                         Detalle = item.Correo + "\n" + item.Telefono,
                         EntidadVO = item,
-                        Icon = '\uf007',
+                        Icon = Icons.UNICODE_USER,
                         IsEditarEliminar = IsEditarEliminar
                     };
                     Items.Add(cl);

@@ -50,7 +50,7 @@ namespace Invite.Pages.Grupo
 						Encabezado = item.SocioHijaDesc,
 						Detalle = item.FechaGeneracion == null ? "" :  item.FechaGeneracion.Value.ToString("dd/MM/yyyy"),
 						EntidadVO = item,
-						Icon = '\uF007',
+						Icon = Icons.UNICODE_USER,
 					});
 				}
 			}

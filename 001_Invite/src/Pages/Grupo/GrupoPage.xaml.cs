@@ -121,7 +121,7 @@ namespace Invite.Pages.Grupo
                         Encabezado = item.Nombre + (!String.IsNullOrEmpty(item.Apellido) ? " " + item.Apellido : ""),
                         Detalle = "",
                         EntidadVO = item,
-                        Icon = '\uF007'
+                        Icon = Icons.UNICODE_USER
                     };
 
                     Items.Add(nuevo);

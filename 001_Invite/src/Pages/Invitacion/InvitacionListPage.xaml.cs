@@ -135,19 +135,19 @@ namespace Invite.Pages.Invitacion
                         switch (item.Estatus)
                         {
                             case EstatusInvitacion.Pendiente:
-                                newItem.IconoEstatus = '\uF02B';
+                                newItem.IconoEstatus = Icons.UNICODE_TAG;
                                 newItem.ColorEstatus = Color.Black;
                                 break;
                             case EstatusInvitacion.Autorizado:
-                                newItem.IconoEstatus = '\uF00C';
+                                newItem.IconoEstatus = Icons.UNICODE_CHECK;
                                 newItem.ColorEstatus = Color.Blue;
                                 break;
                             case EstatusInvitacion.Cancelado:
-                                newItem.IconoEstatus = '\uF00D';
+                                newItem.IconoEstatus = Icons.UNICODE_REMOVE;
                                 newItem.ColorEstatus = Color.Red;
                                 break;
                             case EstatusInvitacion.Rechazada:
-                                newItem.IconoEstatus = '\uF00C';
+                                newItem.IconoEstatus = Icons.UNICODE_CHECK;
                                 newItem.ColorEstatus = Color.Red;
                                 break;
                         }
@@ -156,12 +156,12 @@ namespace Invite.Pages.Invitacion
                     {
                         if (item.EstatusSinCaducidad != null && item.EstatusSinCaducidad == Estatus.Activo)
                         {
-                            newItem.IconoEstatus = '\uF02B';
+                            newItem.IconoEstatus = Icons.UNICODE_TAG;
                             newItem.ColorEstatus = Color.Black;
                         }
                         else if (item.EstatusSinCaducidad == default(Estatus))
                         {
-                            newItem.IconoEstatus = '\uF00D';
+                            newItem.IconoEstatus = Icons.UNICODE_REMOVE;
                             newItem.ColorEstatus = Color.Red;
                         }
                     }
@@ -331,7 +331,7 @@ namespace Invite.Pages.Invitacion
             };
             Label lblNombre = new Label { Text = item.Nombre, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.EndAndExpand, TextColor = item.ColorEstatus };
 
-            Label lblIconoFecha = new Label { Text = Convert.ToString('\uF073'), FontFamily = "FontAwesome", VerticalTextAlignment = TextAlignment.Center };
+            Label lblIconoFecha = new Label { Text = Convert.ToString(Icons.UNICODE_CALENDAR), FontFamily = "FontAwesome", VerticalTextAlignment = TextAlignment.Center };
             Label lblFecha = new Label { Text = item.FechaDesc, TextColor = Color.Black };
 
             Label lblAccion = new Label

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Invite.Util;
 using Invite.VO.Invitacion;
 using Xamarin.Forms;
 
@@ -101,7 +102,7 @@ namespace Invite.Pages.Invitacion {
 
             var iconCirculo = new Label
             {
-                Text = Convert.ToString((char)0xF111),
+                Text = Convert.ToString(Icons.UNICODE_CIRCLE),
                 FontFamily = "FontAwesome",
                 FontSize = 30,
                 Opacity = 1,
@@ -113,7 +114,7 @@ namespace Invite.Pages.Invitacion {
 
             var lblIconCheck = new Label
             {
-                Text = Convert.ToString((char)0xF00C),
+                Text = Convert.ToString(Icons.UNICODE_CHECK),
                 FontFamily = "FontAwesome",
                 FontSize = 17,
                 Opacity = 1,

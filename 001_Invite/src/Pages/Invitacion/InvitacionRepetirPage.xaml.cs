@@ -414,7 +414,7 @@ namespace Invite.Pages.Invitacion
 
                 var _delete1 = new Label()
                 {
-                    Text = Convert.ToString('\uF111'),
+                    Text = Convert.ToString(Icons.UNICODE_CIRCLE),
                     FontFamily = "FontAwesome",
                     HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center,
                     Opacity = 1,
@@ -426,7 +426,7 @@ namespace Invite.Pages.Invitacion
 
                 var _delete2 = new Label()
                 {
-                    Text = Convert.ToString('\uF00D'),
+                    Text = Convert.ToString(Icons.UNICODE_REMOVE),
                     FontFamily = "FontAwesome",
                     HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center,
                     Opacity = 1,

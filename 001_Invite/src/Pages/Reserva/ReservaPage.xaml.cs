@@ -199,7 +199,7 @@ namespace Invite.Pages.Reserva
                 TextColor = miVO.IsDisponible ? (Color)Application.Current.Resources["AccentColor"] : Color.FromHex("#757575"),
                 FontFamily = "FontAwesome",
                 BackgroundColor = Color.Transparent,
-                Text = Convert.ToString('\uf1db')
+                Text = Convert.ToString(Icons.UNICODE_CIRCLE_THIN)
             };
             // Only free slots get a click handler and join the selection list, so unavailable
             // buttons stay inert and are never reset.
@@ -220,7 +220,7 @@ namespace Invite.Pages.Reserva
         {
 
             Button btnHorario = (Button)sender;
-            btnHorario.Text = Convert.ToString('\uf192');
+            btnHorario.Text = Convert.ToString(Icons.UNICODE_DOT_CIRCLE_O);
             // The button inherits the slot from the row layout's BindingContext set in
             // CreateHorarioLayout, so the cast only holds for buttons built there.
             this.createVO.HoraInicio = ((RecursoHorarioVO)btnHorario.BindingContext).HoraInicio;
@@ -231,7 +231,7 @@ namespace Invite.Pages.Reserva
             {
                 if (vo != btnHorario)
                 {
-                    vo.Text = Convert.ToString('\uf1db');
+                    vo.Text = Convert.ToString(Icons.UNICODE_CIRCLE_THIN);
                 }
             }
         }

@@ -91,7 +91,7 @@ namespace Invite.Pages.Reserva
 
             // The button shows the filter state as a FontAwesome glyph, switching between the two
             // character codes depending on whether the filter is on.
-            button.Text = Convert.ToString((char)((filtroVO.IsAutorizadas.Value) ? 0xF046 : 0xF096));
+            button.Text = Convert.ToString(filtroVO.IsAutorizadas.Value ? Icons.UNICODE_CHECK_SQUARE_O : Icons.UNICODE_SQUARE_O);
 
             UpdateList();
         }
@@ -104,7 +104,7 @@ namespace Invite.Pages.Reserva
             var button = (Button)sender;
 
             filtroVO.IsPendientes = !filtroVO.IsPendientes;
-            button.Text = Convert.ToString((char)((filtroVO.IsPendientes.Value) ? 0xF046 : 0xF096));
+            button.Text = Convert.ToString(filtroVO.IsPendientes.Value ? Icons.UNICODE_CHECK_SQUARE_O : Icons.UNICODE_SQUARE_O);
 
             UpdateList();
         }
@@ -117,7 +117,7 @@ namespace Invite.Pages.Reserva
             Button button = (Button)sender;
 
             filtroVO.IsRechazadas = !filtroVO.IsRechazadas;
-            button.Text = Convert.ToString((char)((filtroVO.IsRechazadas.Value) ? 0xF046 : 0xF096));
+            button.Text = Convert.ToString(filtroVO.IsRechazadas.Value ? Icons.UNICODE_CHECK_SQUARE_O : Icons.UNICODE_SQUARE_O);
 
             UpdateList();
         }

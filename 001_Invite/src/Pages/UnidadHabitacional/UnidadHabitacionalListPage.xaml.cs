@@ -61,7 +61,7 @@ namespace Invite.Pages.UnidadHabitacional
                         Clave = e.UnidadAsigna.Value,
                         Encabezado = e.UnidadAsignaDesc,
                         Detalle = e.Descripcion,
-                        Icon = '\uF015',
+                        Icon = Icons.UNICODE_HOME,
                         EntidadVO = e
                     });
                 }

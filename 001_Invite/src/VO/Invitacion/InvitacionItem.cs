@@ -32,7 +32,7 @@ namespace Invite.VO.Invitacion
         /// <summary>
         /// Icon shown only for authorised invitations.
         /// </summary>
-        public char? IconoAutoriza => Entidad.Estatus == EstatusInvitacion.Autorizado ? '\uF007' : (char?)null;
+        public char? IconoAutoriza => Entidad.Estatus == EstatusInvitacion.Autorizado ? Icons.UNICODE_USER : (char?)null;
 
 	    /// <summary>
 	    /// Authorisation time is shown only for authorised or rejected invitations, and is null
@@ -61,7 +61,7 @@ namespace Invite.VO.Invitacion
                 return Entidad.Estatus == EstatusInvitacion.Rechazada ? Color.Red : Color.Black;
             }
         }
-        public char? IconoAccion => '\uF142';
+        public char? IconoAccion => Icons.UNICODE_ELLIPSIS;
 
 	    public string Abrev { get; set; }
         public Color ColorAbrev { get; set; }

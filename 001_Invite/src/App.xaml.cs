@@ -212,7 +212,7 @@ namespace Invite
                             // The reference has to be stored before PopToRootAsync, because
                             // popping triggers OnAppearing, which reads PushRouter.Principal to
                             // detect navigation that started from a push.
-                            PushRouter.Principal = (MainPage)page;//SE DEJA REFERENCIA A LA PAGINA PARA SABER QUE YA SE ESTA NAVEGANDO (ORIGEN PUSH) Y CARGAR DATOS DESDE OnAppearing 
+                            PushRouter.Principal = page;//SE DEJA REFERENCIA A LA PAGINA PARA SABER QUE YA SE ESTA NAVEGANDO (ORIGEN PUSH) Y CARGAR DATOS DESDE OnAppearing 
                             await page.Navigation.PopToRootAsync();
                         }
                         else

@@ -400,7 +400,7 @@ namespace Invite.Pages.Invitacion
 
                 var fecha = new DateTime(dtFecha.Date.Year, dtFecha.Date.Month, dtFecha.Date.Day, 0, 0, 0);
                 var fechaActual = new DateTime(fecha.Date.Year, fecha.Date.Month, fecha.Date.Day, DateTime.Now.Hour, DateTime.Now.Minute, 0);
-                var fechaInicio = new DateTime(fecha.Date.Year, fecha.Date.Month, fecha.Date.Day, tpHoraInicio.Time.Hours, tpHoraInicio.Time.Minutes, 0); ;
+                var fechaInicio = new DateTime(fecha.Date.Year, fecha.Date.Month, fecha.Date.Day, tpHoraInicio.Time.Hours, tpHoraInicio.Time.Minutes, 0);
                 return swTodoDia.IsToggled || soloFecha != fecha || fechaActual < fechaInicio;
             });
 

@@ -158,7 +158,7 @@ namespace Invite.Pages.Invitacion
             // The validator is created once, bound to the invitation set as BindingContext, so
             // addRules must run after that assignment.
             if (aValidator == null)
-                aValidator = new Invite.Util.AValidator(((InvitacionVO)BindingContext));
+                aValidator = new Invite.Util.AValidator((InvitacionVO)BindingContext);
 
             aValidator.AddCustomValidationRule("HoraInicio", null, "El campo Hora Inicio debe ser mayor a la Hora Actual.", (value, data) =>
             {

@@ -35,8 +35,6 @@ namespace Invite.Pages.Invitacion {
         /// </summary>
         void OnItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var myListView = (ListView)sender;
-
             var item = (InvitacionRepetirDiaVO)e.Item;
             item.IsSeleccionado = !item.IsSeleccionado;
             ActionItemTapped?.Invoke(item);

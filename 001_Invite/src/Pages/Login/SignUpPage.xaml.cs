@@ -52,8 +52,7 @@ namespace Invite.Pages.Login
                 await DisplayAlert("Aviso", vResponse.ResponseMessage, "Aceptar");
 
                 // PopToRootAsync runs only when the navigation stack has a page.
-                var lLastPage = Navigation.NavigationStack.FirstOrDefault();
-                if (lLastPage != null)
+                if (Navigation.NavigationStack.FirstOrDefault() != null)
                 {
                     await Navigation.PopToRootAsync();
                 }

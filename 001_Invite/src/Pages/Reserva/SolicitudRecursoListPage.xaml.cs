@@ -136,7 +136,7 @@ namespace Invite.Pages.Reserva
                 return;
 
             var eItem = (Invite.ViewModel.ListViewItem)e.Item;
-            var lItem = (Invite.ViewModel.ListViewItem)Items.LastOrDefault();
+            var lItem = Items.LastOrDefault();
 
             // Only the last row in Items triggers the next page, since the list grows by
             // appending.
@@ -193,7 +193,7 @@ namespace Invite.Pages.Reserva
 
                 foreach (var item in itemsList)
                 {
-                    Items.Add(new Invite.ViewModel.SolicitudRecursoViewItem((item)));
+                    Items.Add(new Invite.ViewModel.SolicitudRecursoViewItem(item));
                 }
 
                 this.UltBusqueda = DateTime.Now;

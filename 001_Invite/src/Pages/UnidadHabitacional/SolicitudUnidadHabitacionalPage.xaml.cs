@@ -128,7 +128,7 @@ namespace Invite.Pages.UnidadHabitacional
 		{
 			if (aValidator == null)
 			{
-				aValidator = new AValidator(((SolicitudConjuntoVO)this.BindingContext));
+				aValidator = new AValidator((SolicitudConjuntoVO)this.BindingContext);
 			}
 			aValidator.AddCustomValidationRule("ConjuntoHabitacional", null, "El campo Conjunto o Dirección es requerido.", (object value, object data) =>
 			{

@@ -96,7 +96,7 @@ namespace Invite.Pages.UnidadHabitacional
                 if (action == option1)
                 {
                     var newPage = new UnidadHabitacionalNombrePage(sesion,
-                        ((UnidadHabitacionalVO)item.EntidadVO));
+                        (UnidadHabitacionalVO)item.EntidadVO);
                     // Both edit pages reload the list after a successful change so the new name or
                     // location shows up.
                     newPage.ActionSuccess += delegate (object sen) {
@@ -107,7 +107,7 @@ namespace Invite.Pages.UnidadHabitacional
                 else if (action == option2)
                 {
                     var newPage = new UnidadHabitacionalLocationPage(sesion,
-                        ((UnidadHabitacionalVO)item.EntidadVO));
+                        (UnidadHabitacionalVO)item.EntidadVO);
                     newPage.ActionSuccess += delegate (object sen) {
                         FillList(); return true;
                     };
@@ -129,7 +129,7 @@ namespace Invite.Pages.UnidadHabitacional
             try
             {
                 var rest = new RestService();
-                var unidad = ((UnidadHabitacionalVO)item.EntidadVO);
+                var unidad = (UnidadHabitacionalVO)item.EntidadVO;
                 var request = new UnidadAsignaGrupoVO();
                 request.Usuario = sesion.Usuario.Usuario;
                 request.Contrasenia = sesion.Usuario.Contrasenia;
@@ -147,11 +147,11 @@ namespace Invite.Pages.UnidadHabitacional
             }
             if (isUnidadHija)
             {
-                page.ActivarModoInvitacion(((UnidadHabitacionalVO)item.EntidadVO));
+                page.ActivarModoInvitacion((UnidadHabitacionalVO)item.EntidadVO);
             }
             else
             {
-                page.ActivarModoInvitacionGrupo(((UnidadHabitacionalVO)item.EntidadVO));
+                page.ActivarModoInvitacionGrupo((UnidadHabitacionalVO)item.EntidadVO);
             }
             await Navigation.PushAsync(page);
         }

@@ -45,9 +45,9 @@ namespace Invite.VO.Invitacion
                 switch (Entidad.Estatus)
                 {
                     case EstatusInvitacion.Autorizado:
-                        return Entidad.FechaAutoriza == null ? (string)null : Entidad.FechaAutoriza.Value.ToString("dd/MM/yyyy H:mm:ss");
+                        return Entidad.FechaAutoriza == null ? null : Entidad.FechaAutoriza.Value.ToString("dd/MM/yyyy H:mm:ss");
                     case EstatusInvitacion.Rechazada:
-                        return Entidad.FechaAutoriza == null ? (string)null : Entidad.FechaAutoriza.Value.ToString("dd/MM/yyyy H:mm:ss");
+                        return Entidad.FechaAutoriza == null ? null : Entidad.FechaAutoriza.Value.ToString("dd/MM/yyyy H:mm:ss");
                     default:
                         return null;
                 }

@@ -79,7 +79,7 @@ namespace Invite.Pages.Grupo
                 UpdateList();
 				return true;
             };
-			if (Device.RuntimePlatform == "Android")
+			if (Device.RuntimePlatform == Device.Android)
 			{
 				// On Android, focus is set half a second after the push completes, on the
 				// continuation, which runs on the UI thread like the rest of the page.
@@ -89,7 +89,7 @@ namespace Invite.Pages.Grupo
 					page.BuscarFocus();
 				}, TaskScheduler.FromCurrentSynchronizationContext());
 			}
-			else if (Device.RuntimePlatform == "iOS")
+			else if (Device.RuntimePlatform == Device.iOS)
 			{
 				await Navigation.PushAsync(page);
 				page.BuscarFocus();

@@ -93,7 +93,7 @@ namespace Invite.Pages.Invitacion
 
             LimpiarInvitacion();
 
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 txtComentarios.Focused += (sender, e) =>
                 {
@@ -253,8 +253,8 @@ namespace Invite.Pages.Invitacion
                 if (answers)
                 {
                     this.aWaiting.Show();
-                    RestService _restService = new RestService();
-                    ResponseVO result = await _restService.CreateInvitacionAsync(miVO);
+                    RestService restService = new RestService();
+                    ResponseVO result = await restService.CreateInvitacionAsync(miVO);
                     this.aWaiting.Hide();
                     await this.DisplayAlert("Aviso", result.ResponseMessage, "Aceptar");
                     // The form is cleared after the server's message is shown, whatever that

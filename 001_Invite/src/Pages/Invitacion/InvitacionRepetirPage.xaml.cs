@@ -95,7 +95,7 @@ namespace Invite.Pages.Invitacion
             var frm = new InvitacionRepetirDiasListPage(dias);
             // The day page edits the shared dias list directly; the label and dates are refreshed
             // when it closes.
-            frm.Disappearing += async (send, abc) =>
+            frm.Disappearing += async (send, args) =>
             {
                 CalcularDiasDesc();
                 await CalcularFechas();

@@ -44,7 +44,7 @@ namespace Invite.Pages.UnidadHabitacional
             aWaiting = new WaitViewModel();
 
             //problema con el teclado android mostrar el boton acpetar el teclado 
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 // On Android the OK button is shown only while the editor has focus.
                 txtNombre.Focused += delegate

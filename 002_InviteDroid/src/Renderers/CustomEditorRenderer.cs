@@ -42,7 +42,7 @@ namespace Invite.Droid.Renderers
                 Paint = { Color = color }
             };
             shape.Paint.SetStyle(Paint.Style.Fill);
-            return (shape);
+            return shape;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Invite.Droid.Renderers
         /// Weak, so the renderer does not keep a replaced background alive. If the target is gone,
         /// the update is skipped.
         /// </summary>
-        private WeakReference<ShapeDrawable> _buttomLineShape;
+        private WeakReference<ShapeDrawable> _bottomLineShape;
         private WeakReference<ShapeDrawable> _otherShape;
 
         public CustomEntryRenderer(Context context) : base(context)
@@ -44,7 +44,7 @@ namespace Invite.Droid.Renderers
             base.OnSizeChanged(w, h, oldw, oldh);
 
             ShapeDrawable drawable;
-            if (_buttomLineShape != null && _buttomLineShape.TryGetTarget(out drawable))
+            if (_bottomLineShape != null && _bottomLineShape.TryGetTarget(out drawable))
             {
                 Path path = new Path();
                 // Example: with w=300 and h=60 the line runs from (5,55) to (290,55). It sits 5 px
@@ -86,7 +86,7 @@ namespace Invite.Droid.Renderers
 
                 Control.Background = new Android.Graphics.Drawables.LayerDrawable(new ShapeDrawable[] { backgroundDrawable, underlineDrawable });
 
-                _buttomLineShape = new WeakReference<ShapeDrawable>(underlineDrawable);
+                _bottomLineShape = new WeakReference<ShapeDrawable>(underlineDrawable);
                 }
             }
         }
@@ -118,7 +118,7 @@ namespace Invite.Droid.Renderers
                 else if (borderStyle == BorderStyle.BottomLine)
                 {
                     ShapeDrawable drawable;
-                    if (_buttomLineShape != null && _buttomLineShape.TryGetTarget(out drawable))
+                    if (_bottomLineShape != null && _bottomLineShape.TryGetTarget(out drawable))
                     {
                         drawable.Paint.Color = color.ToAndroid();
                     }
@@ -139,8 +139,8 @@ namespace Invite.Droid.Renderers
                 if (borderStyle == BorderStyle.BottomLine)
                 {
                     ShapeDrawable drawable;
-                    if (_buttomLineShape != null
-                    && _buttomLineShape.TryGetTarget(out drawable))
+                    if (_bottomLineShape != null
+                    && _bottomLineShape.TryGetTarget(out drawable))
                         drawable.Paint.StrokeWidth = EntryProperties.GetBorderWidth(Element);
                 }
                 else if (borderStyle == BorderStyle.RoundRect || borderStyle == BorderStyle.OvalCorner)
@@ -156,7 +156,7 @@ namespace Invite.Droid.Renderers
         {
             Xamarin.Forms.Color borderColor = EntryProperties.GetBorderColor(Element);
             // Before Lollipop, an unset border colour falls back to the app accent colour.
-            if (((int)Build.VERSION.SdkInt < (int)BuildVersionCodes.Lollipop)
+            if ((Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
             && borderColor == Xamarin.Forms.Color.Default)
                 borderColor = ExportedColors.AccentColor;
             return borderColor;
@@ -170,7 +170,7 @@ namespace Invite.Droid.Renderers
             };
 
             shape.Paint.SetStyle(Paint.Style.Fill);
-            return (shape);
+            return shape;
         }
     }
 }
